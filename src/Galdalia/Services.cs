@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using Telretor;
+using UnityEngine;
+
+namespace Galdalia {
+public class Services {
+    [Serializable]
+    public struct Settings {
+        public Leaderboards leaderboards;
+    }
+
+    [Serializable]
+    public struct Leaderboards {
+        public List<String> ios;
+        public List<String> android;
+    }
+
+    private static Boolean connections = false;
+
+    private static Action<Boolean> leaderboardCallback;
+    private static Action<Boolean> leaderboardUpdateCallback;
+
+    private static Action<Boolean> achievementCallback;
+    private static Action<Boolean> achievementUpdateCallback;
+
+    public static void ShowLeaderboard(Int32 index) {
+        // The callback does nothing in either branch; the connection attempt is not automatic.
+        Connect(false, delegate(Boolean state) {
+            if (state) {
+            }
+            return;
+        });
+    }
+
+    public static void ShowLeaderboards() {
+
+    }
+
+    public static void UpdateLeaderboard(Int32 index, Int64 value, Action<Boolean> action = null) {
+
+    }
+
+    public static void ClearLeaderboards() {
+        Connect(false, delegate(Boolean state) {
+            if (state) {
+            }
+            return;
+        });
+    }
+
+    // Achievements
+
+    public static void ShowAchievements() {
+        Connect(false, delegate(Boolean state) {
+            if (state) {
+                Social.ShowAchievementsUI();
+            }
+            return;
+        });
+    }
+
+    public static void UpdateAchievement(String id, Double value, Action<Boolean> action = null) {
+        // Connects with automatic set, and the caller's action runs only if the connection
+        // succeeds and only with the result reported back by Social.
+        Connect(true, delegate(Boolean state) {
+            if (state) {
+                Social.ReportProgress(id, value, delegate (Boolean res) {
+                    if (action != null) {
+                        action.Invoke(res);
+                    }
+                    return;
+                });
+            }
+            return;
+        });
+    }
+
+    public static void ClearAchievements() {
+        Connect(false, delegate(Boolean state) {
+            if (state) {
+            }
+            return;
+        });
+    }
+
+    // Connections
+
+    public static void Connect(Boolean automatic, Action<Boolean> action = null) {
+
+    }
+
+    public static void Disconnect() {
+    
+    }
+
+    public static Boolean State() {
+        // Reports the platform's local user authentication, not the connections flag.
+        return Social.localUser.authenticated;
+    }
+}
+}

@@ -1,0 +1,15 @@
+namespace Telretor.Application.Entities
+{
+    /// <summary>
+    /// Every entity holds its Controller reference, assigned in the Inspector.
+    /// </summary>
+    public class Entity : Node
+    {
+        #region Variables
+
+        [UnityEngine.Header("Entity references")]
+        public Controller controller;
+
+        #endregion
+    }
+}
