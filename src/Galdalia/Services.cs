@@ -34,11 +34,27 @@ public class Services {
     }
 
     public static void ShowLeaderboards() {
-
+        Connect(false, delegate(Boolean state) {
+            if (state) {
+                Social.ShowLeaderboardUI();
+            }
+            return;
+        });
     }
 
     public static void UpdateLeaderboard(Int32 index, Int64 value, Action<Boolean> action = null) {
-
+        // The game has one board, whatever the index.
+        Connect(true, delegate(Boolean state) {
+            if (state) {
+                Social.ReportScore(value, GPGSIds.leaderboard_score_rank, delegate (Boolean res) {
+                    if (action != null) {
+                        action.Invoke(res);
+                    }
+                    return;
+                });
+            }
+            return;
+        });
     }
 
     public static void ClearLeaderboards() {
@@ -87,7 +103,21 @@ public class Services {
     // Connections
 
     public static void Connect(Boolean automatic, Action<Boolean> action = null) {
+        // A user already signed in is not asked again.
+        if (connections && State()) {
+            if (action != null) {
+                action.Invoke(true);
+            }
+            return;
+        }
 
+        Social.localUser.Authenticate(delegate(Boolean state) {
+            connections = state;
+            if (action != null) {
+                action.Invoke(state);
+            }
+            return;
+        });
     }
 
     public static void Disconnect() {

@@ -194,7 +194,7 @@ namespace Telretor.Application
                         // Each loop waits 0.1 s, spawns a ball, then waits 0.3 s. The ball grows
                         // from scale 0 over 0.3 s and is launched with the stored aim. The
                         // sequence is named "tween.action" so it can be stopped by name.
-                        this.Sequence(
+                        controller.Sequence(
 
                             Tweener_Delay.Delay(controller, 0.1f),
 

@@ -2,6 +2,7 @@ using System.IO;
 using DG.Tweening;
 using Telretor;
 using Telretor.Platform;
+using Firebase = Telretor.Platform.Firebase;
 using System;
 using UnityEngine;
 
@@ -244,7 +245,7 @@ namespace Telretor.Application
             }
         }
 
-        public void OnGame(int parameter)
+        public void OnGame(int parameter = 0)
         {
             // No Reset here, so returning from PAUSE keeps the board. Show, music, banner and
             // event still run again.

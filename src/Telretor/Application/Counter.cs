@@ -3,10 +3,8 @@ using DG.Tweening;
 using Telretor.Application.Entities;
 using Telretor.Entities;
 using System.Linq;
-using Telretor.Application.UI.Info;
 using Telretor.Application.UI.Store;
 using Telretor.Platform.Firebase;
-using Telretor.Platform.Firebase.Analytics;
 
 namespace Telretor.Application
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using DG.Tweening;
 
 using Telretor.Application.Entities;
-using Telretor.Application.Save;
 
 namespace Telretor.Application
 {

@@ -1,5 +1,4 @@
 using Telretor.Entities;
-using Telretor.Platform.Firebase.Analytics;
 using UnityEngine;
 using Telretor.Platform;
 

@@ -188,14 +188,14 @@ namespace Telretor.Application.Entities
 
                                 // This is the same unit direction as cos and sin of rad1, rebuilt
                                 // from the positions.
-                                Vector2 position = new Vector2((float) pos11X - (float) pos13X, (float) pos11Y - (float) pos13Y);
-                                position.Normalize();
+                                Vector2 direction = new Vector2((float) pos11X - (float) pos13X, (float) pos11Y - (float) pos13Y);
+                                direction.Normalize();
 
                                 element.Spawn
                                 (
                                     element.Sequence
                                     (
-                                        element.MoveBy(0.2f, position.x * moveFactor, position.y * moveFactor)
+                                        element.MoveBy(0.2f, direction.x * moveFactor, direction.y * moveFactor)
                                     ),
                                     element.Sequence
                                     (

@@ -11,5 +11,17 @@ namespace Telretor.Application.Entities
         public Controller controller;
 
         #endregion
+
+        #region Methods
+
+        public virtual void OnMenu() { }
+
+        public virtual void OnGame() { }
+
+        public virtual void OnFinish() { }
+
+        public virtual void Reset() { }
+
+        #endregion
     }
 }

@@ -1,7 +1,6 @@
 namespace Telretor.Application.Screens
 {
     using DG.Tweening;
-    using Platform.Share;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

@@ -86,7 +86,7 @@ public class Menu : Screen {
 
 namespace Telretor.Application.Screens {
 public class Msg : Screen {
-    public Entities.Text txtMsg;
+    public Telretor.Entities.Text txtMsg;
     public Node imgBg;
 
     // Private
