@@ -130,7 +130,7 @@ namespace Example
                 Telretor.Screens.Screen screen = (Telretor.Screens.Screen)field.GetValue(controller.screens);
                 if (!screen.states.create) continue;
 
-                lines.Add("screen " + screen.name);
+                lines.Add("screen " + screen.name + ", buttons: " + string.Join(" ", screen.GetComponentsInChildren<Telretor.Entities.Button>().Select(button => button.name).Distinct()));
                 foreach (UnityEngine.UI.Text text in screen.GetComponentsInChildren<UnityEngine.UI.Text>())
                 {
                     if (text.text != "") lines.Add("  " + text.name + ": " + text.text);

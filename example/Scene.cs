@@ -258,9 +258,7 @@ namespace Example
 
             foreach (string key in new[] { "play", "store", "rate", "more" })
             {
-                GameObject label = Make("label." + key, menu.transform);
-                Add<UnityEngine.UI.Text>(label);
-                Add<LocalizationText>(label).key = key;
+                Localized(key, menu.transform);
             }
 
             Telretor.Application.Entities.Application other = Add<Telretor.Application.Entities.Application>(Make("button.app", menu.transform));
@@ -330,8 +328,10 @@ namespace Example
             game.componentTextBallsCount = Label("game.balls", game.transform);
 
             game.tutorialBomb = Make("tutorial.bomb", game.transform, false);
+            Localized("tutorial.bomb", game.tutorialBomb.transform);
             Button("button.tutorial.bomb", game.tutorialBomb.transform, game, "OnTutorialBomb");
             game.tutorialSpeed = Make("tutorial.speed", game.transform, false);
+            Localized("tutorial.speed", game.tutorialSpeed.transform);
             Button("button.tutorial.speed", game.tutorialSpeed.transform, game, "OnTutorialSpeed");
             return game;
         }
@@ -585,6 +585,13 @@ namespace Example
         {
             Add<UnityEngine.UI.Text>(gameObject);
             return Add<Text>(gameObject);
+        }
+
+        static void Localized(string key, Transform parent)
+        {
+            GameObject label = Make("label." + key, parent);
+            Add<UnityEngine.UI.Text>(label);
+            Add<LocalizationText>(label).key = key;
         }
 
         static Node Plain(GameObject gameObject, int width, int height)
