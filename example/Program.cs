@@ -145,7 +145,7 @@ namespace Example
             Counter.Values values = controller.counter.values;
             lines.Add("counter score " + values.score.current + " best " + values.score.best + " coins " + values.currency + " balls " + values.balls);
 
-            foreach (Pool pool in controller.elements.GetShapes())
+            foreach (Pool pool in controller.elements.GetShapes().Append(controller.elements.ball))
             {
                 foreach (Node element in pool.GetElements())
                 {

@@ -445,11 +445,11 @@ namespace Example
             // Rows of pins, then seven pockets across the bottom.
             for (int row = 0; row < 6; row++)
             {
-                for (int column = 0; column < 7; column++)
+                for (int column = row % 2; column < 7; column++)
                 {
                     GameObject pin = Make("pin", pinball.transform);
                     pin.tag = "PIN";
-                    pin.transform.localPosition = new Vector3(-450 + column * 150 + (row % 2) * 75, 300 - row * 160, 0);
+                    pin.transform.localPosition = new Vector3(-450 + column * 150 - (row % 2) * 75, 300 - row * 160, 0);
                     Add<CircleCollider2D>(pin).radius = 15;
                     Plain(pin, 30, 30);
                 }
@@ -466,9 +466,9 @@ namespace Example
             }
 
             pinball.bonus1 = BonusBall(Make("pinball.bonus1", pinball.transform, false));
-            pinball.bonus1.transform.localPosition = new Vector3(-300, -420, 0);
+            pinball.bonus1.transform.localPosition = new Vector3(-450, 140, 0);
             pinball.bonus2 = BonusBall(Make("pinball.bonus2", pinball.transform, false));
-            pinball.bonus2.transform.localPosition = new Vector3(300, -420, 0);
+            pinball.bonus2.transform.localPosition = new Vector3(450, 140, 0);
             return pinball;
         }
 

@@ -34,23 +34,19 @@ namespace Telretor
         }
 
         /// <summary>
-        /// Shakes the node around the place it had when the shake started, by a random offset of
-        /// up to strength that dies away, and leaves it there at the end.
+        /// Shakes the node sideways around the place it had when the shake started, by a random
+        /// offset of up to strength that dies away, and leaves it there at the end.
         /// </summary>
         public static Tweener Shake(this Node node, double duration, double strength = 10, int vibrato = 10, double randomness = 90, bool snapping = false)
         {
-            Vector3? origin = null;
+            float? origin = null;
 
             return DOTween.To(() => 0f, time =>
             {
-                if (origin == null) origin = node.transform.localPosition;
+                if (origin == null) origin = Node_Position.GetPositionX(node);
 
-                float angle = UnityEngine.Random.Range(0f, 360f) * Mathf.Deg2Rad;
-                double size = strength * (1 - time);
-                double x = Mathf.Cos(angle) * size, y = Mathf.Sin(angle) * size;
-                if (snapping) { x = System.Math.Round(x); y = System.Math.Round(y); }
-
-                node.transform.localPosition = origin.Value + new Vector3((float)x, (float)y, 0);
+                double offset = UnityEngine.Random.Range(-1f, 1f) * strength * (1 - time);
+                Node_Position.SetPositionX(node, origin.Value + (snapping ? System.Math.Round(offset) : offset));
             }, 1f, (float)duration).SetEase(Ease.Linear);
         }
     }

@@ -107,6 +107,7 @@ namespace Telretor.Application.Screens
 
         public void ShowSpeedTutorial()
         {
+            tutorialTimeScale = UnityEngine.Time.timeScale;
             UnityEngine.Time.timeScale = 0;
             tutorialSpeed.SetActive(true);
         }
@@ -124,6 +125,7 @@ namespace Telretor.Application.Screens
         public void OnTutorialSpeed()
         {
             tutorialSpeed.SetActive(false);
+            UnityEngine.Time.timeScale = tutorialTimeScale;
             OnSpeed();
             controller.counter.OnTutorial();
         }
