@@ -277,7 +277,9 @@ namespace Example
             GameObject title = Make("title", parent);
             FmMenu menu = Add<FmMenu>(title);
 
-            GameObject burst = Make("title.burst", title.transform, false);
+            // Prefabs: active themselves, held under an inactive object, so only their copies run.
+            Transform prefabs = Make("title.prefabs", title.transform, false).transform;
+            GameObject burst = Make("title.burst", prefabs);
             Animator animator = Add<Animator>(burst);
 
             menu.latters = new FmLatter[5];
@@ -298,7 +300,7 @@ namespace Example
             menu.fmBalls = new FmBall[6];
             for (int i = 0; i < 6; i++)
             {
-                GameObject ball = Make("title.ball" + (i + 1), title.transform, false);
+                GameObject ball = Make("title.ball" + (i + 1), prefabs);
                 FmBall fmBall = menu.fmBalls[i] = Add<FmBall>(ball);
                 Add<Image>(ball).sprite = Blank(40, 40, "title.ball");
                 Add<Rigidbody2D>(ball).gravityScale = 60;

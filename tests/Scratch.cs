@@ -17,29 +17,18 @@ namespace Tests
         void L(string s = null) { o.WriteLine((s ?? "") + "\n" + player.Look()); }
 
         [Fact]
-        public void Pin()
+        public void Round()
         {
-            PlayerPrefs.SetInt("promotion.time", Times.Now());
-            var sw = new StringWriter(); var old = Console.Out; Console.SetOut(sw);
-            Play("wait 1");
-            controller.screens.pinball.Index = 1;
-            controller.ChangeState(Controller.State.PINBALL);
-            Play("wait 2");
-            foreach (var x in new[] { 100, 200, 300, 400, 480, 540, 600, 700, 800, 900, 1000 })
-            {
-                controller.screens.pinball.Index = 1;
-                controller.screens.pinball.OnShow();
-                Play("wait 0.5");
-                int c = controller.counter.values.currency; int b = controller.counter.values.balls;
-                Play("press " + x, "release");
-                float t = 0; 
-                while (t < 6 && controller.elements.ball.Count() > 0 && controller.screens.pinball.Index > 0) { Play("wait 0.1"); t += 0.1f; }
-                var ball = controller.elements.ball.Element();
-                o.WriteLine(x + ": coins +" + (controller.counter.values.currency - c) + " balls +" + (controller.counter.values.balls - b) + " t " + t + " idx " + controller.screens.pinball.Index + " ball " + (ball == null ? "none" : ball.transform.position.ToString()));
-                Play("wait 1");
-            }
-            L();
-            Console.SetOut(old);
+            Saved(2, "ball 0 300 0", "circle 0 0 1", "coin 0 -400 5", "circle 300 -400 7");
+            Play("wait 1", "tap button.play", "wait 1");
+            L("start");
+            Play("press 700");
+            o.WriteLine("rot " + controller.control.control.transform.localEulerAngles.z);
+            Play("drag 540");
+            o.WriteLine("rot " + controller.control.control.transform.localEulerAngles.z);
+            Play("release");
+            for (int i = 0; i < 12; i++) { Play("wait 0.5"); L("t" + i); }
+            o.WriteLine("env " + controller.environment.transform.position.y + " idx " + controller.generator.Index + " save.index " + PlayerPrefs.GetInt("save.index"));
         }
     }
 }
