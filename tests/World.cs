@@ -113,9 +113,23 @@ namespace Tests
                 .SelectMany(pool => pool.GetElements()).Where(e => e.states.create).Cast<Shape>().ToList();
         }
 
+        /// <summary>
+        /// A round that ends at its first turn: one shape, 50, a row below the line.
+        /// </summary>
+        protected void GameOver()
+        {
+            Saved(1, "circle 400 500 50");
+            Play("wait 1", "tap button.play", "wait 1", "press 540", "release", "wait 5");
+        }
+
         protected static bool Shown(string name)
         {
             return GameObject.Find(name) != null;
+        }
+
+        protected static string Text(Component component)
+        {
+            return component.GetComponent<UnityEngine.UI.Text>().text;
         }
     }
 }
