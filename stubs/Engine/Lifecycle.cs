@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_UnscaledTime, s_Accumulator;
+        internal static double s_Time, s_Accumulator;
         internal static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static int s_FrameCount;
         internal static bool s_InFixedStep;
@@ -20,14 +20,10 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        /// <summary>Scaled seconds since the start (or the last Host.Reset).</summary>
-        public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static int frameCount { get { return s_FrameCount; } }
 
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_Accumulator = 0;
+            s_Time = s_Accumulator = 0;
             s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
             s_InFixedStep = false;
@@ -36,16 +32,14 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
     /// <summary>Waits the given seconds of scaled time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
@@ -215,7 +209,6 @@ namespace UnityEngine
             Time.s_UnscaledDeltaTime = dt;
             Time.s_DeltaTime = dt * Time.timeScale;
             Time.s_Time += Time.s_DeltaTime;
-            Time.s_UnscaledTime += dt;
             Time.s_Accumulator += Time.s_DeltaTime;
 
             while (Time.fixedDeltaTime > 0f && Time.s_Accumulator + 1e-7 >= Time.fixedDeltaTime)
@@ -275,7 +268,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs count frames of dt unscaled seconds each.</summary>
-        public static void Frames(int count, float dt = 1f / 60f)
+        public static void Frames(int count, float dt)
         {
             for (int i = 0; i < count; i++) Loop.Frame(dt);
         }
@@ -289,7 +282,7 @@ namespace UnityEngine
                 if (c.m_Destroyed || !target.activeInHierarchy) continue;
                 if (c is Behaviour b && !b.m_Enabled) continue;
                 if (c is UnityEngine.EventSystems.IPointerClickHandler h)
-                    h.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    h.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
             }
         }
     }

@@ -20,15 +20,12 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value; }
 
-        public int GetInstanceID() { return m_InstanceId; }
-
         /// <summary>GameObject: leaves the world with its children at the end of the frame (or after
         /// t seconds of scaled time). Component: is removed from its object.</summary>
         public static void Destroy(Object obj, float t = 0f) { World.Destroy(obj, t); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent); }
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
 
         /// <summary>Components of type T (or GameObjects) on objects active in the hierarchy.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object { return World.FindObjectsOfType<T>(); }
@@ -42,7 +39,6 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
-        public static implicit operator bool(Object exists) { return !IsNull(exists); }
         public override bool Equals(object other)
         {
             if (other is null) return m_Destroyed;
@@ -61,7 +57,7 @@ namespace UnityEngine
         string m_Tag = "Untagged";
 
         /// <summary>An active object with a Transform, a root of the world.</summary>
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             SetName(name);
             m_Transform = new Transform();
@@ -73,7 +69,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
-        public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
             get
@@ -114,28 +109,23 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (!c.m_Destroyed && c is T t) return t;
             return default(T);
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (Component c in m_Components) if (!c.m_Destroyed && c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            CollectInChildren(this, list, includeInactive);
+            CollectInChildren(this, list);
             return list.ToArray();
         }
-        static void CollectInChildren<T>(GameObject go, List<T> list, bool includeInactive)
+        static void CollectInChildren<T>(GameObject go, List<T> list)
         {
-            if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy)) return;
+            if (go.m_Destroyed || !go.activeInHierarchy) return;
             foreach (Component c in go.m_Components) if (!c.m_Destroyed && c is T t) list.Add(t);
-            foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.m_GameObject, list, includeInactive);
+            foreach (Transform child in go.m_Transform.m_Children) CollectInChildren(child.m_GameObject, list);
         }
 
         /// <summary>The first active object of that name anywhere in the hierarchy, or null.</summary>
@@ -175,22 +165,18 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject is null ? null : m_GameObject.transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         internal override string GetName() { return m_GameObject is null ? base.GetName() : m_GameObject.name; }
         internal override void SetName(string value) { if (m_GameObject is null) base.SetName(value); else m_GameObject.name = value; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
     {
         internal bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && !(m_GameObject is null) && m_GameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -200,7 +186,6 @@ namespace UnityEngine
         /// <summary>Runs the routine up to its first yield now, then once a frame after Update.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
     }
 
     /// <summary>The world: its root objects, activation and destruction.</summary>

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Static = 2 }
 
     public sealed class Rigidbody2D : Component
     {
@@ -24,20 +24,13 @@ namespace UnityEngine
         public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
-        public bool isKinematic
-        {
-            get { return m_BodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
     }
 
     public abstract class Collider2D : Behaviour
     {
         bool m_IsTrigger;
-        Vector2 m_Offset = new Vector2(0f, 0f);
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
 
         /// <summary>The Rigidbody2D on this object, else on the nearest ancestor; null: static.</summary>
         public Rigidbody2D attachedRigidbody
@@ -68,16 +61,10 @@ namespace UnityEngine
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
     }
 
-    /// <summary>A contact seen from one side: gameObject, collider and rigidbody are the OTHER side.</summary>
+    /// <summary>A contact seen from one side: gameObject is the OTHER side.</summary>
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
-        public Rigidbody2D otherRigidbody { get; internal set; }
-        /// <summary>This side's velocity minus the other side's, before the contact was resolved.</summary>
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public static class Physics2D
@@ -119,8 +106,7 @@ namespace UnityEngine
         static void Measure(ref Shape s)
         {
             Transform t = s.col.transform;
-            Vector2 off = s.col.offset;
-            Vector3 center = t.TransformPoint(new Vector3(off.x, off.y, 0f));
+            Vector3 center = t.TransformPoint(new Vector3(0f, 0f, 0f));
             Vector3 ls = t.lossyScale;
             s.cx = center.x;
             s.cy = center.y;
@@ -226,21 +212,11 @@ namespace UnityEngine
             if (dot > 0f) body.velocity = new Vector2(v.x - 2f * dot * nx, v.y - 2f * dot * ny);
         }
 
-        static Vector2 VelocityOf(Rigidbody2D body)
-        {
-            return body is null ? new Vector2(0f, 0f) : body.velocity;
-        }
-
-        static Collision2D Describe(Collider2D self, Collider2D other, Vector2 selfV, Vector2 otherV)
+        static Collision2D Describe(Collider2D other)
         {
             return new Collision2D
             {
                 gameObject = other.gameObject,
-                collider = other,
-                otherCollider = self,
-                rigidbody = other.attachedRigidbody,
-                otherRigidbody = self.attachedRigidbody,
-                relativeVelocity = new Vector2(selfV.x - otherV.x, selfV.y - otherV.y),
             };
         }
 
@@ -317,9 +293,8 @@ namespace UnityEngine
                         }
                         else
                         {
-                            Vector2 va = VelocityOf(a.body), vb = VelocityOf(b.body);
-                            messages.Add((a.col.gameObject, "OnCollisionEnter2D", Describe(a.col, b.col, va, vb)));
-                            messages.Add((b.col.gameObject, "OnCollisionEnter2D", Describe(b.col, a.col, vb, va)));
+                            messages.Add((a.col.gameObject, "OnCollisionEnter2D", Describe(b.col)));
+                            messages.Add((b.col.gameObject, "OnCollisionEnter2D", Describe(a.col)));
                         }
                     }
                     if (contact.trigger || depth <= 0f) continue;
@@ -359,9 +334,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Vector2 va = VelocityOf(c.a.attachedRigidbody), vb = VelocityOf(c.b.attachedRigidbody);
-                    messages.Add((c.a.gameObject, "OnCollisionExit2D", Describe(c.a, c.b, va, vb)));
-                    messages.Add((c.b.gameObject, "OnCollisionExit2D", Describe(c.b, c.a, vb, va)));
+                    messages.Add((c.a.gameObject, "OnCollisionExit2D", Describe(c.b)));
+                    messages.Add((c.b.gameObject, "OnCollisionExit2D", Describe(c.a)));
                 }
             }
 

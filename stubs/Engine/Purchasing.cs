@@ -5,7 +5,7 @@ namespace UnityEngine.Purchasing
 {
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public enum PurchaseFailureReason
     {
@@ -26,18 +26,11 @@ namespace UnityEngine.Purchasing
         T GetExtension<T>() where T : IStoreExtension;
     }
 
-    public interface IStoreListener
-    {
-        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args);
-        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
-    }
+    public interface IStoreListener { }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id) : this(id, id) { }
-        public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
+        public ProductDefinition(string id) { this.id = id; storeSpecificId = id; }
         public string id { get; }
         public string storeSpecificId { get; }
     }

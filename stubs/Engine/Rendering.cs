@@ -37,8 +37,6 @@ namespace UnityEngine
             }
             set { m_Material = value; m_OwnsMaterial = true; }
         }
-
-        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_OwnsMaterial = false; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -54,30 +52,19 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        bool m_Emitting = true;
-        float m_Time = 5f;
-
-        public bool emitting { get { return m_Emitting; } set { m_Emitting = value; } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        /// <summary>Count of Clear calls (nothing is drawn).</summary>
-        public int clearCount;
-        public void Clear() { clearCount++; }
+        public void Clear() { }
     }
 
     public class Sprite : Object
     {
-        Texture2D m_Texture;
         Rect m_Rect;
-        Vector2 m_Pivot;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot };
+            return new Sprite { m_Rect = rect };
         }
 
-        public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
     }
 
     public class Texture : Object
@@ -165,19 +152,16 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public int depth;
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public static RenderTexture active { get; set; }
     }
 
     public class Camera : Behaviour
     {
-        bool m_Orthographic = true;
         float m_OrthographicSize = 5f;
         Color m_BackgroundColor = new Color(0f, 0f, 0f, 1f);
         RenderTexture m_TargetTexture;
 
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         /// <summary>Half the visible height in world units.</summary>
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
@@ -199,10 +183,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        bool m_IsPlaying;
-        public bool isPlaying { get { return m_IsPlaying; } }
-        /// <summary>Plays nothing; records that it was asked.</summary>
-        public bool Play() { m_IsPlaying = true; return true; }
+        /// <summary>Plays nothing.</summary>
+        public bool Play() { return true; }
     }
 
     public class Animator : Behaviour

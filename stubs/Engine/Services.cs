@@ -46,27 +46,16 @@ namespace UnityEngine
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public enum SystemLanguage
     {
         Chinese = 6,
         English = 10,
-        French = 14,
-        German = 15,
-        Japanese = 22,
-        Korean = 23,
-        Russian = 30,
-        Spanish = 34,
         ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42,
     }
 
     public static class Application
@@ -175,19 +164,11 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
-        public static void SetString(string key, string value) => Values[key] = value ?? "";
 
         // A key stored as another type reads as the default, as in the engine.
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") =>
-            Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
         public static void DeleteAll() => Values.Clear();
 
         public static void Save()
@@ -215,11 +196,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text ?? ""; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
-        public override string ToString() => text;
     }
 
     // Assets shipped beside the program: Resources/<name>.txt as a TextAsset.
@@ -250,7 +228,7 @@ namespace UnityEngine
     {
         readonly Type type;
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             type = FindType(className)
                 ?? throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
@@ -269,9 +247,9 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
 
-        public T CallStatic<T>(string methodName, params object[] args)
+        public T CallStatic<T>(string methodName)
         {
-            object result = Invoke(methodName, args);
+            object result = Invoke(methodName, null);
             if (result == null) return default(T);
             if (result is T t) return t;
             return (T)Convert.ChangeType(result, typeof(T), CultureInfo.InvariantCulture);

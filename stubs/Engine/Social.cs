@@ -10,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -18,12 +17,10 @@ namespace UnityEngine.SocialPlatforms
     public class LocalUser : ILocalUser
     {
         public bool authenticated { get; private set; }
-        public string userName { get; private set; } = "";
 
         public void Authenticate(Action<bool> callback)
         {
             authenticated = true;
-            userName = "Player";
             callback?.Invoke(true);
         }
     }

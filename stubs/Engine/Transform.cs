@@ -45,20 +45,11 @@ namespace UnityEngine
             return d < 0f ? d + 360f : d;
         }
 
-        /// <summary>World rotation; only z is meaningful (x and y stay 0).</summary>
-        public Vector3 eulerAngles
-        {
-            get { return new Vector3(0f, 0f, Wrap(WorldRotZ)); }
-            set { m_LocalRotZ = m_Parent is null ? value.z : value.z - m_Parent.WorldRotZ; }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return new Vector3(0f, 0f, Wrap(m_LocalRotZ)); }
             set { m_LocalRotZ = value.z; }
         }
-
-        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -108,37 +99,6 @@ namespace UnityEngine
         }
 
         static float Div(float a, float b, float fallback) { return b == 0f ? fallback : a / b; }
-
-        public int childCount { get { return m_Children.Count; } }
-
-        public Transform GetChild(int index) { return m_Children[index]; }
-
-        /// <summary>The direct child of that name (or a "a/b" path), inactive ones included.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in current.m_Children)
-                {
-                    if (!c.m_GameObject.m_Destroyed && c.m_GameObject.name == part) { next = c; break; }
-                }
-                if (next is null) return null;
-                current = next;
-            }
-            return current;
-        }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!(t.m_Parent is null)) t = t.m_Parent;
-                return t;
-            }
-        }
 
         /// <summary>Local point to world: scaled by lossyScale, rotated by the world z rotation,
         /// moved by the world position.</summary>

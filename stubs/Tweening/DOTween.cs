@@ -27,19 +27,17 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             Register(new ValueTweener<float>(getter, setter, endValue, duration,
-                (a, b, t) => a + (b - a) * t, (a, b) => a + b, (a, b) => a - b));
+                (a, b, t) => a + (b - a) * t, (a, b) => a + b));
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
             Register(new ValueTweener<Vector3>(getter, setter, endValue, duration,
                 (a, b, t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t),
-                (a, b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z),
-                (a, b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z)));
+                (a, b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z)));
 
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
             Register(new ValueTweener<Color>(getter, setter, endValue, duration,
                 (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t),
-                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a),
-                (a, b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a)));
+                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a)));
 
         private static T Register<T>(T tween) where T : Tween
         {
@@ -52,15 +50,15 @@ namespace DG.Tweening
 
         #region Killing
 
-        /// <summary>Kills every tween (completing them first when asked); returns how many were killed.</summary>
-        public static int KillAll(bool complete = false)
+        /// <summary>Kills every tween; returns how many were killed.</summary>
+        public static int KillAll()
         {
             int count = 0;
             foreach (Tween t in roots.ToArray())
             {
                 if (!t.active) continue;
                 count++;
-                t.Kill(complete);
+                t.Kill();
             }
             return count;
         }
@@ -95,7 +93,7 @@ namespace DG.Tweening
         /// <summary>Creates the hidden "[DOTween]" object with its updater, again if it was destroyed.</summary>
         private static void EnsureUpdater()
         {
-            if (updater != null && !updater.destroyed && host != null && updater.gameObject == host) return;
+            if (updater != null && host != null && updater.gameObject == host) return;
 
             host = new GameObject("[DOTween]");
             updater = host.AddComponent<DOTweenUpdater>();
@@ -147,16 +145,9 @@ namespace DG.Tweening
     /// <summary>The hidden behaviour on "[DOTween]" that advances the tweens once per frame.</summary>
     internal sealed class DOTweenUpdater : MonoBehaviour
     {
-        internal bool destroyed;
-
         private void Update()
         {
-            if (!destroyed && DOTween.IsCurrent(this)) DOTween.UpdateAll();
-        }
-
-        private void OnDestroy()
-        {
-            destroyed = true;
+            if (DOTween.IsCurrent(this)) DOTween.UpdateAll();
         }
     }
 }

@@ -1,7 +1,6 @@
 // Small replacement for the DOTween tween library (DG.Tweening): the chained settings, the controls
 // and the shortcuts the scripts call (Transform.DOLocalMoveY, Image.DOFade).
 // Written from what the game's scripts and framework call.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,11 +15,10 @@ namespace DG.Tweening
         }
 
         /// <summary>Number of loops (-1 = forever, 0 counts as 1). Inside a sequence -1 plays once.</summary>
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t == null) return t;
             t.loops = loops < 0 ? -1 : loops == 0 ? 1 : loops;
-            t.loopType = loopType;
             return t;
         }
 
@@ -39,7 +37,6 @@ namespace DG.Tweening
 
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
-            if (t != null) t.target = target;
             return t;
         }
 
@@ -51,15 +48,9 @@ namespace DG.Tweening
         }
 
         /// <summary>The end value is added to the start value captured when the tween starts (tweeners).</summary>
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        public static T SetRelative<T>(this T t) where T : Tween
         {
-            if (t != null) t.isRelative = isRelative;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onComplete = action;
+            if (t != null) t.isRelative = true;
             return t;
         }
 
@@ -72,68 +63,28 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>
-        /// Stops the tween where it is; with complete, first renders its end (without firing the
-        /// callbacks inside it) and calls its OnComplete. A tween looping forever has no end: it just stops.
-        /// </summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween where it is.</summary>
+        public static void Kill(this Tween t)
         {
             if (t == null || !t.active) return;
-            if (complete && t.loops >= 0)
-            {
-                bool wasComplete = t.complete;
-                t.Goto(t.EndPosition, true);
-                if (!t.active) return;
-                t.complete = true;
-                if (!wasComplete)
-                {
-                    DOTween.Fire(t.onComplete);
-                    if (!t.active) return;
-                }
-            }
             DOTween.KillInternal(t);
         }
 
-        public static bool IsActive(this Tween t) => t != null && t.active;
-
-        /// <summary>Active, had its first update (or was reached by its sequence), not paused, not complete.</summary>
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.started && !t.paused && !t.complete;
-
-        /// <summary>Length without delay; with loops, times the loops (infinity when looping forever).</summary>
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            if (t == null) return 0f;
-            float d = t.LoopDuration;
-            if (!includeLoops) return d;
-            return t.loops < 0 ? float.PositiveInfinity : d * t.loops;
-        }
-
-        public static int Loops(this Tween t) => t == null ? 0 : t.loops;
-
-        public static T Play<T>(this T t) where T : Tween
-        {
-            if (t != null) t.paused = false;
-            return t;
-        }
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null) t.paused = true;
-            return t;
-        }
+        /// <summary>Active, had its first update (or was reached by its sequence), not complete.</summary>
+        public static bool IsPlaying(this Tween t) => t != null && t.active && t.started && !t.complete;
     }
 
     public static class ShortcutExtensions
     {
         /// <summary>Moves the transform's local y to endValue.</summary>
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return DOTween.To(() => target.localPosition.y, y =>
             {
                 Vector3 p = target.localPosition;
-                p.y = snapping ? (float)Math.Round(y) : y;
+                p.y = y;
                 target.localPosition = p;
-            }, endValue, duration).SetTarget(target);
+            }, endValue, duration);
         }
 
         /// <summary>Fades the alpha of the image's color to endValue.</summary>
@@ -144,7 +95,7 @@ namespace DG.Tweening
                 Color c = target.color;
                 c.a = a;
                 target.color = c;
-            }, endValue, duration).SetTarget(target);
+            }, endValue, duration);
         }
     }
 }

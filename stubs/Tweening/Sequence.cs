@@ -13,14 +13,14 @@ namespace DG.Tweening
 {
     public sealed class Sequence : Tween
     {
-        private enum Kind { Append, Join, Insert, Interval, Callback }
+        private enum Kind { Append, Interval, Callback }
 
         private sealed class Item
         {
             public Kind kind;
             public Tween tween;
             public TweenCallback callback;
-            public float at;      // Insert position or interval length
+            public float at;      // interval length
             public float time;    // start on the timeline
             public float span;    // length on the timeline (tweens)
             public float end;     // time + span
@@ -44,12 +44,6 @@ namespace DG.Tweening
 
         /// <summary>Adds the tween after the current end of the sequence.</summary>
         public Sequence Append(Tween t) => AddTween(Kind.Append, t, 0f);
-
-        /// <summary>Adds the tween at the start of the last tween added (Append, Join or Insert).</summary>
-        public Sequence Join(Tween t) => AddTween(Kind.Join, t, 0f);
-
-        /// <summary>Adds the tween at the given time.</summary>
-        public Sequence Insert(float atPosition, Tween t) => AddTween(Kind.Insert, t, atPosition < 0f ? 0f : atPosition);
 
         /// <summary>Calls the callback when the sequence reaches its current end.</summary>
         public Sequence AppendCallback(TweenCallback callback)
@@ -89,19 +83,13 @@ namespace DG.Tweening
             if (!layoutDirty) return;
             layoutDirty = false;
 
-            float end = 0f, lastStart = 0f;
+            float end = 0f;
             foreach (Item item in items)
             {
                 switch (item.kind)
                 {
                     case Kind.Append:
                         item.time = end;
-                        break;
-                    case Kind.Join:
-                        item.time = lastStart;
-                        break;
-                    case Kind.Insert:
-                        item.time = item.at;
                         break;
                     case Kind.Interval:
                         end += item.at;
@@ -113,7 +101,6 @@ namespace DG.Tweening
                         continue;
                 }
 
-                lastStart = item.time;
                 item.span = item.tween.FullSpan;
                 item.end = item.time + item.span;
                 if (item.end > end) end = item.end;
@@ -137,8 +124,8 @@ namespace DG.Tweening
             Layout();
         }
 
-        /// <summary>Local timeline time for loop `loop` at time `p` inside it (ease and yoyo applied).</summary>
-        private float Local(int loop, float p) => EaseProgress(p, loop) * duration;
+        /// <summary>Local timeline time at time `p` inside a loop (ease applied).</summary>
+        private float Local(float p) => EaseProgress(p) * duration;
 
         internal override void GotoState(int loop, float p, bool silent)
         {
@@ -156,23 +143,19 @@ namespace DG.Tweening
                 bool inclusive = entering;
                 while (CurrentLoop < loop)
                 {
-                    float a = Local(CurrentLoop, curP), b = Local(CurrentLoop, d);
+                    float a = Local(curP), b = Local(d);
                     curP = d;
                     Sweep(a, b, inclusive, silent);
                     if (!active) return;
 
-                    inclusive = false;
                     CurrentLoop++;
                     curP = 0f;
-                    if (loopType != LoopType.Yoyo)
-                    {
-                        RewindChildren();
-                        if (!active) return;
-                        inclusive = true;
-                    }
+                    RewindChildren();
+                    if (!active) return;
+                    inclusive = true;
                 }
 
-                float from = Local(CurrentLoop, curP), to = Local(CurrentLoop, p);
+                float from = Local(curP), to = Local(p);
                 curP = p;
                 Sweep(from, to, inclusive, silent);
             }
@@ -180,21 +163,18 @@ namespace DG.Tweening
             {
                 while (CurrentLoop > loop)
                 {
-                    float a = Local(CurrentLoop, curP), b = Local(CurrentLoop, 0f);
+                    float a = Local(curP), b = Local(0f);
                     curP = 0f;
                     Sweep(a, b, false, silent);
                     if (!active) return;
 
                     CurrentLoop--;
                     curP = d;
-                    if (loopType != LoopType.Yoyo)
-                    {
-                        EndChildren();
-                        if (!active) return;
-                    }
+                    EndChildren();
+                    if (!active) return;
                 }
 
-                float from = Local(CurrentLoop, curP), to = Local(CurrentLoop, p);
+                float from = Local(curP), to = Local(p);
                 curP = p;
                 Sweep(from, to, false, silent);
             }

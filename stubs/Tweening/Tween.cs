@@ -21,20 +21,15 @@ namespace DG.Tweening
         public object id;
         /// <summary>Speed multiplier of a root tween, read at every update. Ignored inside a sequence.</summary>
         public float timeScale = 1f;
-        /// <summary>Set by SetTarget (the shortcuts set it to what they animate).</summary>
-        public object target;
 
         internal float delay;
         internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
         internal Ease ease = Ease.Unset;
         internal bool isIndependentUpdate;
         internal bool isRelative;
-        internal TweenCallback onComplete;
         internal TweenCallback onKill;
 
         internal bool active = true;   // false once killed
-        internal bool paused;
         internal bool started;         // had its first update (root) or was reached by its sequence
         internal bool startupDone;     // start values captured / sequence laid out (once)
         internal bool complete;        // all loops done (inside a sequence: until rewound)
@@ -65,14 +60,13 @@ namespace DG.Tweening
         /// <summary>Back to "not entered", showing the start values, firing nothing.</summary>
         internal abstract void Rewind();
 
-        internal float EaseProgress(float p, int loop)
+        internal float EaseProgress(float p)
         {
             float d = LoopDuration;
             float f = d > 0f ? p / d : 1f;
             if (f < 0f) f = 0f;
             if (f > 1f) f = 1f;
             float e = EaseCurves.Evaluate(ease, f, DefaultEase);
-            if (loopType == LoopType.Yoyo && (loop & 1) == 1) e = 1f - e;
             return e;
         }
 
@@ -139,18 +133,7 @@ namespace DG.Tweening
             GotoState(loop, p, silent);
             if (!active) return;
 
-            if (atEnd)
-            {
-                if (!complete)
-                {
-                    complete = true;
-                    if (!silent) DOTween.Fire(onComplete);
-                }
-            }
-            else
-            {
-                complete = false;
-            }
+            complete = atEnd;
         }
 
         /// <summary>Loop the last render was in (sequences keep it; tweeners just remember it).</summary>
@@ -159,7 +142,7 @@ namespace DG.Tweening
         /// <summary>One update of a root tween.</summary>
         internal void Advance(float deltaTime)
         {
-            if (!active || paused || parent != null) return;
+            if (!active || parent != null) return;
             started = true;
             float now = position < 0f ? 0f : position;
             float next = now + deltaTime * timeScale;
@@ -181,17 +164,17 @@ namespace DG.Tweening
 
         internal override void Startup() { Capture(); }
         internal virtual void Capture() { }
-        internal virtual void Apply(float eased, int loop) { }
+        internal virtual void Apply(float eased) { }
 
         internal override void GotoState(int loop, float p, bool silent)
         {
             CurrentLoop = loop;
-            Apply(EaseProgress(p, loop), loop);
+            Apply(EaseProgress(p));
         }
 
         internal override void Rewind()
         {
-            if (startupDone) Apply(EaseProgress(0f, 0), 0);
+            if (startupDone) Apply(EaseProgress(0f));
             position = -1f;
             complete = false;
             CurrentLoop = 0;
@@ -205,13 +188,12 @@ namespace DG.Tweening
         private readonly DOSetter<T> setter;
         private readonly Func<T, T, float, T> lerp;   // a + (b - a) * t
         private readonly Func<T, T, T> add;
-        private readonly Func<T, T, T> subtract;
         private readonly T endValue;
         private T start;
         private T end;
 
         public ValueTweener(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> add, Func<T, T, T> subtract)
+            Func<T, T, float, T> lerp, Func<T, T, T> add)
         {
             this.getter = getter;
             this.setter = setter;
@@ -219,7 +201,6 @@ namespace DG.Tweening
             this.duration = duration < 0f ? 0f : duration;
             this.lerp = lerp;
             this.add = add;
-            this.subtract = subtract;
         }
 
         internal override void Capture()
@@ -236,14 +217,9 @@ namespace DG.Tweening
             end = isRelative ? add(start, endValue) : endValue;
         }
 
-        internal override void Apply(float eased, int loop)
+        internal override void Apply(float eased)
         {
             T value = eased >= 1f ? end : eased <= 0f ? start : lerp(start, end, eased);
-            if (loopType == LoopType.Incremental && loop > 0)
-            {
-                // Each finished loop adds the whole change once more.
-                value = add(value, lerp(default(T), subtract(end, start), loop));
-            }
             try
             {
                 setter(value);
