@@ -93,7 +93,7 @@ namespace Tests
             Play("tap pause.sound", "tap pause.vibration", "tap pause.scheme", "tap pause.controlReverse");
             Assert.Equal(Sound.State.DISABLED, Sound.state);
             Assert.Equal(controller.screens.pause.spriteButtonSoundDisabled, controller.screens.pause.buttonSound.GetComponent<UnityEngine.UI.Image>().sprite);
-            Assert.Equal(Vibration.State.DISABLED, Vibration.state);
+            Assert.Equal(1, PlayerPrefs.GetInt("states.vibration"));
             Assert.Equal(Telretor.Application.Environment.Scheme.BRIGHT, controller.environment.scheme);
             Assert.Equal(controller.scheme.Bright.Colors.BackgroundColor, controller.cameras.main.GetComponent<Camera>().backgroundColor);
             Assert.Equal(controller.scheme.Bright.Colors.ButtonPauseColor, controller.screens.game.buttonPause.GetColor());
@@ -107,7 +107,9 @@ namespace Tests
             Start();
             Play("wait 1");
             Assert.Equal(Sound.State.DISABLED, Sound.state);
-            Assert.Equal(Vibration.State.DISABLED, Vibration.state);
+            int vibrations = Handheld.vibrations;
+            Vibration.Vibrate(Vibration.Style.HIGH);
+            Assert.Equal(vibrations, Handheld.vibrations);
             Assert.True(controller.control.GetInverted());
         }
 

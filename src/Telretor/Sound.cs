@@ -47,26 +47,20 @@ namespace Telretor
             HIGH
         }
 
-        public enum State
-        {
-            ENABLED,
-            DISABLED
-        }
-
-        public static State state
-        {
-            get { return (State)Storage.GetInt("states.vibration"); }
-        }
+        /// <summary>
+        /// Kept as 1 while the player has vibration turned off.
+        /// </summary>
+        private const string Off = "states.vibration";
 
         public static void ChangeState()
         {
-            Storage.SetInt("states.vibration", (int)(state == State.ENABLED ? State.DISABLED : State.ENABLED));
+            Storage.SetInt(Off, Storage.GetBool(Off) ? 0 : 1);
             Storage.Save();
         }
 
         public static void Vibrate(Style style)
         {
-            if (state == State.ENABLED)
+            if (!Storage.GetBool(Off))
             {
                 Handheld.Vibrate();
             }
