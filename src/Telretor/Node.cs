@@ -85,7 +85,7 @@ namespace Telretor
         /// </summary>
         public Sequence Sequence(params Tween[] items)
         {
-            Sequence sequence = DOTween.Sequence().SetUpdate(true).SetTarget(this);
+            Sequence sequence = DOTween.Sequence().SetUpdate(true);
 
             foreach (Tween item in items)
             {

@@ -22,6 +22,7 @@ namespace UnityEngine.UI
 
         public MovementType movementType = MovementType.Elastic;
 
+        // Nothing scrolls by itself here, so there is no movement to stop.
         public void StopMovement() { }
     }
 }

@@ -35,11 +35,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            return t;
-        }
-
         /// <summary>True: advanced by Time.unscaledDeltaTime instead of Time.deltaTime (root tweens).</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
