@@ -105,10 +105,11 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.txt";
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         static string loadedFrom;
 
-        static Dictionary<string, object> Values
+        // The values of the current data folder, read from its file when the folder changes.
+        static Dictionary<string, int> Values
         {
             get
             {
@@ -118,79 +119,31 @@ namespace UnityEngine
             }
         }
 
+        // One "key<TAB>value" a line.
         static void Load(string dir)
         {
             values.Clear();
             loadedFrom = dir;
             string file = Path.Combine(dir, FileName);
             if (!File.Exists(file)) return;
-            foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
+            foreach (string line in File.ReadAllLines(file))
             {
                 string[] parts = line.Split('\t');
-                if (parts.Length != 3) continue;
-                string key = Unescape(parts[1]), text = Unescape(parts[2]);
-                switch (parts[0])
-                {
-                    case "i":
-                        if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i;
-                        break;
-                    case "f":
-                        if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f;
-                        break;
-                    case "s":
-                        values[key] = text;
-                        break;
-                }
+                if (parts.Length == 2 && int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int value)) values[parts[0]] = value;
             }
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-
-        static string Unescape(string s)
-        {
-            if (s.IndexOf('\\') < 0) return s;
-            var sb = new StringBuilder(s.Length);
-            for (int k = 0; k < s.Length; k++)
-            {
-                char c = s[k];
-                if (c == '\\' && k + 1 < s.Length)
-                {
-                    char n = s[++k];
-                    sb.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
-                }
-                else sb.Append(c);
-            }
-            return sb.ToString();
         }
 
         public static void SetInt(string key, int value) => Values[key] = value;
 
-        // A key stored as another type reads as the default, as in the engine.
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out int value) ? value : defaultValue;
 
         public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
-            var all = Values;
+            var lines = Values.OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "\t" + p.Value.ToString(CultureInfo.InvariantCulture));
             Directory.CreateDirectory(loadedFrom);
-            var sb = new StringBuilder();
-            foreach (var pair in all.OrderBy(p => p.Key, StringComparer.Ordinal))
-            {
-                string type, text;
-                switch (pair.Value)
-                {
-                    case int i: type = "i"; text = i.ToString(CultureInfo.InvariantCulture); break;
-                    case float f: type = "f"; text = f.ToString("R", CultureInfo.InvariantCulture); break;
-                    default: type = "s"; text = (string)pair.Value; break;
-                }
-                sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
-            }
-            string file = Path.Combine(loadedFrom, FileName);
-            string temp = file + ".tmp";
-            File.WriteAllText(temp, sb.ToString(), new UTF8Encoding(false));
-            File.Move(temp, file, true);
+            File.WriteAllLines(Path.Combine(loadedFrom, FileName), lines);
         }
     }
 
