@@ -48,10 +48,16 @@ namespace Tests
         public void PauseStopsTimeThroughFreeCoinsAndTheStoreUntilContinue()
         {
             Seen();
-            Play("wait 1", "tap button.play", "wait 2", "press 300", "release", "wait 0.3", "tap button.pause", "wait 0.5");
+            Play("wait 1", "tap button.play", "wait 0.2", "tap button.pause", "wait 0.5");
+            float board = controller.environment.GetPositionY();
+            Play("wait 1");
+            Assert.Equal(board, controller.environment.GetPositionY());
+
+            Play("tap pause.continue", "wait 1.5", "press 300", "release", "wait 0.3", "tap button.pause", "wait 0.5");
             Assert.Equal(Controller.State.PAUSE, controller.state);
             Assert.Equal(0f, Time.timeScale);
             float y = controller.elements.ball.Element().transform.position.y;
+            Assert.True(y < controller.startPositionY);
             Play("tap pause.free", "tap pause.shop", "wait 0.5");
             Assert.Equal(200, controller.counter.values.currency);
             Assert.True(controller.screens.store.states.create);

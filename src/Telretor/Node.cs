@@ -80,12 +80,13 @@ namespace Telretor
         #region Tweens
 
         /// <summary>
-        /// Plays the items one after another on unscaled time, so screens still animate while the
-        /// game is paused. Name and Loops items set the name and the loops of the whole sequence.
+        /// Plays the items one after another. A node on a screen plays on unscaled time, so screens
+        /// still animate while the game is paused; every other node is the play and stops with it.
+        /// Name and Loops items set the name and the loops of the whole sequence.
         /// </summary>
         public Sequence Sequence(params Tween[] items)
         {
-            Sequence sequence = DOTween.Sequence().SetUpdate(true);
+            Sequence sequence = DOTween.Sequence().SetUpdate(GetComponentInParent<Screens.Screen>(true) != null);
 
             foreach (Tween item in items)
             {

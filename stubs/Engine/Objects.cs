@@ -171,6 +171,18 @@ namespace UnityEngine
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+
+        /// <summary>The first T on this object or a parent; inactive ones count when includeInactive.</summary>
+        public T GetComponentInParent<T>(bool includeInactive)
+        {
+            for (Transform t = transform; !(t is null); t = t.m_Parent)
+            {
+                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+                T found = t.m_GameObject.GetComponent<T>();
+                if (found != null) return found;
+            }
+            return default(T);
+        }
     }
 
     public class Behaviour : Component
