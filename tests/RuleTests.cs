@@ -38,6 +38,14 @@ namespace Tests
             Assert.Equal(1, controller.elements.bonusBall.Count());
             Assert.Equal(new[] { 3, 5, 6, 5 }, new[] { generator.squaresCounter, generator.trianglesCounter, generator.bonusCounter, generator.coinsCounter });
             Assert.Equal(1, generator.BBC);
+
+            // A shape bursting as the board starts its move: the shake's sideways offset is gone.
+            float y = controller.environment.GetPositionY();
+            Shapes().First().DestoryByBall();
+            generator.Create();
+            Play("wait 0.5");
+            Assert.Equal(0f, controller.environment.GetPositionX());
+            Assert.Equal(y + 150, controller.environment.GetPositionY());
         }
 
         [Fact]

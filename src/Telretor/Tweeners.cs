@@ -26,11 +26,23 @@ namespace Telretor
         }
 
         /// <summary>
-        /// Measured from where the node is when the move starts, not when it is built.
+        /// Measured from where the node is when the move starts, not when it is built. What another
+        /// tween of the node (a shake, a bob) moves meanwhile is kept, not undone.
         /// </summary>
         public static Tweener MoveBy(this Node node, double duration, double x, double y, double z = 0)
         {
-            return Move(node, duration, x, y, z).SetRelative();
+            Vector3 origin = Vector3.zero, written = Vector3.zero;
+
+            return DOTween.To(() =>
+            {
+                origin = written = node.transform.localPosition;
+                return Vector3.zero;
+            }, value =>
+            {
+                origin += node.transform.localPosition - written;
+                written = origin + value;
+                node.transform.localPosition = written;
+            }, new Vector3((float)x, (float)y, (float)z), (float)duration);
         }
 
         /// <summary>
