@@ -444,7 +444,9 @@ namespace Example
             pinball.componentPlaceTop = Plain(Make("pinball.place.top", pinball.transform), 1080, 20);
             pinball.componentPlaceBottom = Plain(Make("pinball.place.bottom", pinball.transform), 1080, 20);
 
-            // Rows of pins, then seven pockets across the bottom.
+            // Rows of pins, then seven pockets across the bottom with walls between them, down
+            // past the bottom, so a ball pays one pocket. The walls come first, so a ball is
+            // pushed off a wall before the pockets see where it is.
             for (int row = 0; row < 6; row++)
             {
                 for (int column = row % 2; column < 7; column++)
@@ -455,6 +457,13 @@ namespace Example
                     Add<CircleCollider2D>(pin).radius = 15;
                     Plain(pin, 30, 30);
                 }
+            }
+
+            for (int i = 1; i < 7; i++)
+            {
+                GameObject wall = Make("pocket.wall", pinball.transform);
+                wall.transform.localPosition = new Vector3(-540 + 1080 / 7f * i, -860, 0);
+                Add<BoxCollider2D>(wall).size = new Vector2(20, 280);
             }
 
             for (int i = 0; i < 7; i++)
