@@ -36,7 +36,7 @@ using Telretor.Application;
         void Start()
         {
             InitializePurchasing();
-        AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
+        using AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
         jo.CallStatic("show_obj",this.gameObject.name);
         }
 
@@ -108,7 +108,7 @@ using Telretor.Application;
 
         void BuyProductID(string productId)
         {
-            AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
+            using AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
             jo.CallStatic("buy",productId);
         }
 
@@ -287,7 +287,7 @@ using Telretor.Application;
         if (mytime >=60  ) {
             mytime = 0;
 
-        AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
+        using AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
             jo.CallStatic("update");
         }
         }

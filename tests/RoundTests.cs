@@ -172,6 +172,12 @@ namespace Tests
             Assert.Equal(95, controller.counter.values.currency);
             Assert.Equal(2f, Time.timeScale);
             Assert.Equal(2, controller.counter.values.tutorial);
+
+            // With fewer than 5 coins the speed tutorial closes on the time it stopped.
+            controller.counter.values.currency = 3;
+            controller.screens.game.ShowSpeedTutorial();
+            Play("tap button.tutorial.speed");
+            Assert.Equal(2f, Time.timeScale);
         }
 
         [Fact]

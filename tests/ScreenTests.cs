@@ -1,6 +1,7 @@
 using System.Linq;
 using Telretor;
 using Telretor.Application;
+using Telretor.Application.UI.Store;
 using UnityEngine;
 using Xunit;
 
@@ -141,6 +142,15 @@ namespace Tests
             Start();
             Play("wait 1");
             Assert.Equal(Controller.State.MENU, controller.state);
+
+            // The last tile with every epic skin owned shows coins and pays its 900.
+            PlayerPrefs.SetInt("store.element.1061.state", (int)Reference.State.NORMAL);
+            PlayerPrefs.SetInt("store.element.1062.state", (int)Reference.State.NORMAL);
+            PlayerPrefs.SetInt("promotion.index", 6);
+            PlayerPrefs.SetInt("promotion.time", Times.Now() - 25 * 3600);
+            Start();
+            Play("wait 1.7");
+            Assert.Equal(1300, controller.counter.values.currency);
         }
 
         [Fact]
@@ -155,6 +165,8 @@ namespace Tests
             Play("wait 3", "tap promotion.back", "wait 3");
             Assert.Equal(Controller.State.FINISH, controller.state);
             Assert.True(controller.screens.finish.states.create);
+            Assert.False(controller.screens.game.states.create);
+            Assert.Empty(Shapes());
         }
 
         [Fact]

@@ -177,7 +177,8 @@ namespace UnityEngine
     // (e.g. com.unity3d.player.z) in any loaded assembly; CallStatic calls its public static
     // method of that name. A missing class or method throws AndroidJavaException; an exception
     // thrown by the method comes out as AndroidJavaException with it as the inner exception.
-    public class AndroidJavaObject
+    // No Java reference is held, so Dispose has nothing to release.
+    public class AndroidJavaObject : IDisposable
     {
         readonly Type type;
 
@@ -199,6 +200,8 @@ namespace UnityEngine
         }
 
         public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
+
+        public void Dispose() { }
 
         public T CallStatic<T>(string methodName)
         {

@@ -280,10 +280,12 @@ namespace Telretor.Application
             }
             else
             {
-                // After a game, the finish sound and score event fire at once. The finish screen
-                // appears after 2 s, once the game screen has hidden and the elements are cleared.
+                // After a game, or the promotion shown at its end, the finish sound and score
+                // event fire at once. The finish screen appears after 2 s, once the game screen
+                // has hidden and the elements are cleared.
                 switch (p)
                 {
+                    case State.PROMOTION:
                     case State.GAME:
                     {
                         this.Sequence(
@@ -373,6 +375,7 @@ namespace Telretor.Application
             var path = UnityEngine.Application.persistentDataPath + "/share.picture.png";
 
             File.WriteAllBytes(path, texture2d.EncodeToPNG());
+            UnityEngine.Object.Destroy(texture2d);
 
             this.Sequence(
 
@@ -593,9 +596,9 @@ namespace Telretor.Application
         public void EliminateRow()
         {
             var pools = new Pool[] { elements.triangle, elements.square, elements.circle };
-            // Zero means no shape has been found yet. The first created shape sets the top, and
-            // later ones replace it only if they are higher.
-            float highestPosY = 0f;
+            // float.MinValue means no shape has been found yet. The first created shape sets the
+            // top, and later ones replace it only if they are higher.
+            float highestPosY = float.MinValue;
 
             foreach (var pool in pools)
             {
@@ -603,7 +606,7 @@ namespace Telretor.Application
                 {
                     if (item.states.create)
                     {
-                        if (highestPosY != 0f)
+                        if (highestPosY != float.MinValue)
                         {
                             if (item.transform.position.y <= highestPosY) continue;
                         }
@@ -613,7 +616,7 @@ namespace Telretor.Application
             }
 
             // Everything within 80 units of the top is removed. For example, a top of 600 takes
-            // every shape at y ≥ 520. With no shapes, the limit is -80 and nothing matches.
+            // every shape at y ≥ 520. With no shapes, nothing matches.
             highestPosY -= 80f;
 
             // Targets are gathered from all three pools first, so the limit applies to every pool

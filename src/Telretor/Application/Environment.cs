@@ -126,10 +126,10 @@ namespace Telretor.Application {
 						} 
 					}
 					foreach (Node element in controller.elements.ball.GetElements()) {
-						element.GetComponent<TrailRenderer>().material.color = controller.scheme.Bright.Colors.BallTrailColor;
+						element.GetComponent<TrailRenderer>().material.color = controller.scheme.Dark.Colors.BallTrailColor;
 					}
 					foreach (Node element in controller.elements.coin.GetElements()) {
-						element.GetComponent<TrailRenderer>().material.color = controller.scheme.Bright.Colors.BallTrailColor;
+						element.GetComponent<TrailRenderer>().material.color = controller.scheme.Dark.Colors.BallTrailColor;
 					}
 					foreach (Node element in controller.elements.bonusBall.GetElements ()) {
 						element.transform.SetColor (controller.scheme.Dark.Colors.BonusBallColor);

@@ -168,7 +168,7 @@ namespace Telretor.Application
                             {
                                 case Type.COIN:
                                     {
-                                        x = Telretor.Math.Probably(50) ? Telretor.Math.Random(controller.GetBoundsMin().x + shapeWidth / 2 + shapeSpaceX / 2, -100) : Telretor.Math.Random(100, controller.GetBoundsMax().x - shapeWidth / 2 + shapeSpaceX / 2);
+                                        x = Telretor.Math.Probably(50) ? Telretor.Math.Random(controller.GetBoundsMin().x + shapeWidth / 2 + shapeSpaceX / 2, -100) : Telretor.Math.Random(100, controller.GetBoundsMax().x - shapeWidth / 2 - shapeSpaceX / 2);
                                     }
                                     break;
                                 default:
@@ -279,7 +279,7 @@ namespace Telretor.Application
 
         public void create_next()
         {
-            AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
+            using AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.z");
             jo.CallStatic("create_next");
         }
     }

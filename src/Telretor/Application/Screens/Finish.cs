@@ -216,7 +216,7 @@ namespace Telretor.Application.Screens
 
         public void show_gif()
         {
-            AndroidJavaObject unity = new AndroidJavaObject("com.unity3d.player.z");
+            using AndroidJavaObject unity = new AndroidJavaObject("com.unity3d.player.z");
             unity.CallStatic("show_gift");
 
 

@@ -411,7 +411,7 @@ namespace Telretor.Application.Screens
 
         public void show_my_gif()
         {
-            AndroidJavaObject unity = new AndroidJavaObject("com.unity3d.player.z");
+            using AndroidJavaObject unity = new AndroidJavaObject("com.unity3d.player.z");
             unity.CallStatic("show_game_gif");
 
 

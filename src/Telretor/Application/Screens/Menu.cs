@@ -975,7 +975,7 @@ public class Store : Screen {
             foreach (Transform tranChild in tranParent.transform)
             {
                 // 在Android平台，脚本可以调用这个函数把当前按钮的name传到Java程序里面
-                AndroidJavaObject curActivity = new AndroidJavaObject("com.unity3d.player.z");
+                using AndroidJavaObject curActivity = new AndroidJavaObject("com.unity3d.player.z");
                 curActivity.CallStatic("show_str", tranParent.name + ":" + tranChild.name);
             }
         }    

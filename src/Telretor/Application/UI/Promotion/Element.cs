@@ -6,7 +6,7 @@ namespace Telretor.Application.UI.Promotion
 {
     /// <summary>
     /// Reward tile whose payout depends on Index: 1 to 5 pay coins, 6 pays the epic item when one
-    /// is set. Any other Index shows no currency node and pays nothing.
+    /// is set, else coins. Any other Index shows no currency node and pays nothing.
     /// </summary>
     public class Element : Entities.Entity
     {
@@ -67,7 +67,7 @@ namespace Telretor.Application.UI.Promotion
                 case 6:
                     {
                         // Epic is treated as unset at zero or below. Tile 6 then falls back to the
-                        // coin node, yet OnActive still takes the epic branch for Index 6.
+                        // coin node, and OnActive pays coins for it.
                         if (controller.screens.promotion.Epic > 0)
                         {
                             currencies.epic.node.Create(true);
@@ -159,9 +159,9 @@ namespace Telretor.Application.UI.Promotion
                         case 3: { value = 250; type = 0; break; }
                         case 4: { value = 500; type = 0; break; }
                         case 5: { value = 750; type = 0; break; }
-                        // Type 1 means an item unlock instead of coins. Its 900 is never read,
-                        // because only the coin branch uses value.
-                        case 6: { value = 900; type = 1; break; }
+                        // Type 1 means an item unlock instead of coins. With no epic item set the
+                        // tile showed the coin node, so it pays its 900 coins instead.
+                        case 6: { value = 900; type = controller.screens.promotion.Epic > 0 ? 1 : 0; break; }
                     }
 
                     switch (type)
