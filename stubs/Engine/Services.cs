@@ -201,8 +201,6 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
 
-        public void Dispose() { }
-
         public T CallStatic<T>(string methodName)
         {
             object result = Invoke(methodName, null);
@@ -210,6 +208,8 @@ namespace UnityEngine
             if (result is T t) return t;
             return (T)Convert.ChangeType(result, typeof(T), CultureInfo.InvariantCulture);
         }
+
+        public void Dispose() { }
 
         object Invoke(string methodName, object[] args)
         {

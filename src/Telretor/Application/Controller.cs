@@ -596,8 +596,8 @@ namespace Telretor.Application
         public void EliminateRow()
         {
             var pools = new Pool[] { elements.triangle, elements.square, elements.circle };
-            // float.MinValue means no shape has been found yet. The first created shape sets the
-            // top, and later ones replace it only if they are higher.
+            // Starting below every position, the first created shape sets the top, and later ones
+            // replace it only if they are higher.
             float highestPosY = float.MinValue;
 
             foreach (var pool in pools)
@@ -606,10 +606,7 @@ namespace Telretor.Application
                 {
                     if (item.states.create)
                     {
-                        if (highestPosY != float.MinValue)
-                        {
-                            if (item.transform.position.y <= highestPosY) continue;
-                        }
+                        if (item.transform.position.y <= highestPosY) continue;
                         highestPosY = item.transform.position.y;
                     }
                 }
