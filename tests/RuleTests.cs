@@ -119,16 +119,16 @@ namespace Tests
             Seen();
             Play("wait 1");
             controller.ChangeState(Controller.State.STORE);
-            Assert.Equal(Controller.State.MENU, controller.p);
+            Assert.Equal(Controller.State.MENU, controller.previousState);
 
             controller.ChangeState();
             Assert.Equal(Controller.State.MENU, controller.state);
-            Assert.Equal(Controller.State.STORE, controller.p);
+            Assert.Equal(Controller.State.STORE, controller.previousState);
 
             controller.counter.values.score.current = 7;
             controller.ChangeState(Controller.State.MENU);
             Assert.Equal(7, controller.counter.values.score.current);
-            Assert.Equal(Controller.State.STORE, controller.p);
+            Assert.Equal(Controller.State.STORE, controller.previousState);
         }
 
         [Fact]

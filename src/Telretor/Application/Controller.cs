@@ -44,7 +44,7 @@ namespace Telretor.Application
         static public Application.Screens.Pinball Pinball;
         static public Application.Screens.Promotion Promotion;
 
-        bool hasShowElement;
+        bool hasShowEliminate;
 
         [HideInInspector]
         public State state;
@@ -52,7 +52,7 @@ namespace Telretor.Application
         /// Previous state. ChangeState with NONE returns to it.
         /// </summary>
         [HideInInspector]
-        public State p;
+        public State previousState;
         /// <summary>
         /// Set by Reset. Nothing in this class clears it.
         /// </summary>
@@ -191,8 +191,6 @@ namespace Telretor.Application
         {
             base.OnStart();
 
-            startPositionY *= (float) 1;
-
             // Single touch, so only one pointer drives aiming.
             UnityEngine.Application.targetFrameRate = 60;
             Input.multiTouchEnabled = false;
@@ -283,7 +281,7 @@ namespace Telretor.Application
                 // After a game, or the promotion shown at its end, the finish sound and score
                 // event fire at once. The finish screen appears after 2 s, once the game screen
                 // has hidden and the elements are cleared.
-                switch (p)
+                switch (previousState)
                 {
                     case State.PROMOTION:
                     case State.GAME:
@@ -457,12 +455,12 @@ namespace Telretor.Application
         {
             if (state == State.NONE)
             {
-                state = p;
+                state = previousState;
             }
 
             if (this.state != state)
             {
-                p = this.state;
+                previousState = this.state;
                 this.state = state;
 
                 switch (this.state)
@@ -578,9 +576,9 @@ namespace Telretor.Application
         /// </summary>
         public void ShowEliminate()
         {
-            if (!hasShowElement)
+            if (!hasShowEliminate)
             {
-                hasShowElement = true;
+                hasShowEliminate = true;
                 if (state == State.GAME)
                 {
                     screens.game.ShowEliminate();
@@ -590,7 +588,7 @@ namespace Telretor.Application
 
         public void HideEliminate()
         {
-            hasShowElement = false;
+            hasShowEliminate = false;
         }
 
         public void EliminateRow()

@@ -33,7 +33,7 @@ namespace Telretor.Application.Screens
             texts.score.SetData(controller.counter.values.score.current);
             texts.best.SetData(controller.counter.values.score.best);
 
-            switch (controller.p)
+            switch (controller.previousState)
             {
                 case Controller.State.GAME:
                 {

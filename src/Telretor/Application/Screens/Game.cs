@@ -178,9 +178,9 @@ namespace Telretor.Application.Screens
             {
                 case Controller.State.GAME:
                     {
-                        // p records GAME as the state to return to. Finish also reads p to decide
-                        // whether to offer a continue.
-                        controller.p = Controller.State.GAME;
+                        // previousState records GAME as the state to return to. Finish also reads it to
+                        // decide whether to offer a continue.
+                        controller.previousState = Controller.State.GAME;
 
                         controller.screens.store.Show(null);
 

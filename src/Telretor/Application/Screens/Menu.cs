@@ -170,7 +170,7 @@ public class Pause : Screen {
         controller.screens.pause.Hide();
         controller.state = Controller.State.GAME;
         // Both state fields are set together so the controller resumes as a running game.
-        controller.p = Controller.State.GAME;
+        controller.previousState = Controller.State.GAME;
     }
 
     public virtual void onRestart() {
@@ -181,7 +181,7 @@ public class Pause : Screen {
                 PlayerPrefs.SetInt("save.index", 0);
 
                 controller.state = Controller.State.GAME;
-                controller.p = Controller.State.GAME;
+                controller.previousState = Controller.State.GAME;
 
                 controller.Reset();
                 controller.OnGame();
