@@ -172,23 +172,23 @@ namespace Telretor.Application.Entities
                                 // Each ray's sprite is rotated by angle, while its offset
                                 // direction is rotated by angle+90. Both must change together to
                                 // keep rays lined up with their motion.
-                                double rad1 = Telretor.Math.Deg2Rad(angle + 90);
+                                double radians = Telretor.Math.Deg2Rad(angle + 90);
 
-                                double pos13X = this.transform.position.x;
-                                double pos13Y = this.transform.position.y;
+                                double centerX = this.transform.position.x;
+                                double centerY = this.transform.position.y;
                             
                                 float width = this.GetWidthScaled();
-                                float rad3 = Telretor.Math.Random(0.35, 0.4);
+                                float spread = Telretor.Math.Random(0.35, 0.4);
                                 // Starts 35 to 40 percent of the scaled width out from the center,
                                 // along that direction.
-                                double pos11X = pos13X + (width * Telretor.Math.Cos(rad1)) * rad3;
-                                double pos11Y = pos13Y + (width * Telretor.Math.Sin(rad1)) * rad3;
+                                double startX = centerX + (width * Telretor.Math.Cos(radians)) * spread;
+                                double startY = centerY + (width * Telretor.Math.Sin(radians)) * spread;
                                 
                                 int moveFactor = Telretor.Math.Random(60, 120) * 2;
 
-                                // This is the same unit direction as cos and sin of rad1, rebuilt
-                                // from the positions.
-                                Vector2 direction = new Vector2((float) pos11X - (float) pos13X, (float) pos11Y - (float) pos13Y);
+                                // This is the same unit direction as cos and sin of radians,
+                                // rebuilt from the positions.
+                                Vector2 direction = new Vector2((float) startX - (float) centerX, (float) startY - (float) centerY);
                                 direction.Normalize();
 
                                 element.Spawn
@@ -206,7 +206,7 @@ namespace Telretor.Application.Entities
 
                                 // Placed after Spawn. MoveBy is relative, so the move still
                                 // travels moveFactor units (120 to 240) from the final position.
-                                element.SetPosition(pos11X, pos11Y);
+                                element.SetPosition(startX, startY);
 
                                 switch(this.controller.environment.scheme)
                                 {
@@ -301,26 +301,26 @@ namespace Telretor.Application.Entities
                                 element.SetRotation(angle);
                                 element.SetFade(1);
                                 
-                                double rad1 = Telretor.Math.Deg2Rad(angle + 90);
+                                double radians = Telretor.Math.Deg2Rad(angle + 90);
 
-                                double pos13X = this.transform.position.x;
-                                double pos13Y = this.transform.position.y;
+                                double centerX = this.transform.position.x;
+                                double centerY = this.transform.position.y;
                             
                                 float width = this.GetWidthScaled();
-                                float rad3 = Telretor.Math.Random(0.35, 0.4);
-                                double pos11X = pos13X + (width * Telretor.Math.Cos(rad1)) * rad3;
-                                double pos11Y = pos13Y + (width * Telretor.Math.Sin(rad1)) * rad3;
+                                float spread = Telretor.Math.Random(0.35, 0.4);
+                                double startX = centerX + (width * Telretor.Math.Cos(radians)) * spread;
+                                double startY = centerY + (width * Telretor.Math.Sin(radians)) * spread;
                                 
                                 int moveFactor = Telretor.Math.Random(60, 120) * 2;
 
-                                Vector2 position = new Vector2((float) pos11X - (float) pos13X, (float) pos11Y - (float) pos13Y);
-                                position.Normalize();
+                                Vector2 direction = new Vector2((float) startX - (float) centerX, (float) startY - (float) centerY);
+                                direction.Normalize();
 
                                 element.Spawn
                                 (
                                     element.Sequence
                                     (
-                                        element.MoveBy(0.2f, position.x * moveFactor, position.y * moveFactor)
+                                        element.MoveBy(0.2f, direction.x * moveFactor, direction.y * moveFactor)
                                     ),
                                     element.Sequence
                                     (
@@ -329,7 +329,7 @@ namespace Telretor.Application.Entities
                                     )
                                 );
 
-                                element.SetPosition(pos11X, pos11Y);
+                                element.SetPosition(startX, startY);
 
                                 switch(this.controller.environment.scheme)
                                 {

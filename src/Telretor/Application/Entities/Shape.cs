@@ -15,7 +15,7 @@ namespace Telretor.Application.Entities {
 		protected float color;
 		protected Text text;
 
-		private bool TEMP;
+		private bool nearFinish;
 
 		protected override void OnCreate () {
 			base.OnCreate ();
@@ -31,7 +31,7 @@ namespace Telretor.Application.Entities {
 
 			// Reset on every create because pooled shapes are reused; without it a recycled shape
 			// would never warn again near the finish line.
-			TEMP = false;
+			nearFinish = false;
 		}
 
 		/// <summary>
@@ -70,27 +70,26 @@ namespace Telretor.Application.Entities {
 			// Integer division gives a step between 30 and 60 degrees, so 6 to 12 shards are
 			// spread around the circle, for example 360 / 8 = 45 gives 8 shards.
 			int step = 360 / Math.Random (6, 12);
-			for (int y = 0; y < 360; y += step) {
+			for (int angle = 0; angle < 360; angle += step) {
 				Node element = controller.elements.shapeDestroyDecoration2.Create ();
 				element.transform.SetScale (1d);
 				element.transform.SetScaleY (Math.Random (1d, 2d));
-				element.transform.SetRotation (y);
+				element.transform.SetRotation (angle);
 				element.transform.SetFade (1d);
 
-				// The +90 offset lines each shard's travel direction up with its sprite rotation
-				// y.
-				double r = Math.Deg2Rad (y + 90);
-				float x = transform.position.x;
-				float z = transform.position.y;
+				// The +90 offset lines each shard's travel direction up with its sprite rotation.
+				double radians = Math.Deg2Rad (angle + 90);
+				float centerX = transform.position.x;
+				float centerY = transform.position.y;
 				float size = transform.GetWidthScaled ();
 				// Shards start 35 to 40 percent of the shape's scaled width out from the centre.
-				float value1 = Math.Random (0.35, 0.4);
-				double toX = x + size * Math.Cos (r) * value1;
-				double toY = z + size * Math.Sin (r) * value1;
+				float spread = Math.Random (0.35, 0.4);
+				double toX = centerX + size * Math.Cos (radians) * spread;
+				double toY = centerY + size * Math.Sin (radians) * spread;
 				// Travel distance is an even value from 120 to 240 units along the normalised
 				// outward direction.
 				int distance = Math.Random (60, 120) * 2;
-				Vector2 offset = new Vector2 ((float)toX - x, (float)toY - z);
+				Vector2 offset = new Vector2 ((float)toX - centerX, (float)toY - centerY);
 				offset.Normalize ();
 
 				element.Spawn (
@@ -275,32 +274,32 @@ namespace Telretor.Application.Entities {
 			}
 
 			float hue = this.color;
-			float value1 = 0;
-			float value2 = 0;
+			float saturation = 0;
+			float brightness = 0;
 
 			switch (controller.environment.scheme) {
 				case Environment.Scheme.DARK: {
-					value1 = controller.scheme.Dark.staturation;
-					value2 = controller.scheme.Dark.value;
+					saturation = controller.scheme.Dark.staturation;
+					brightness = controller.scheme.Dark.value;
 					// Hues above 0.5 use separate saturation and value settings.
 					if (hue > 0.5) {
-						value1 = controller.scheme.Dark.staturationCorrected;
-						value2 = controller.scheme.Dark.valueCorrected;
+						saturation = controller.scheme.Dark.staturationCorrected;
+						brightness = controller.scheme.Dark.valueCorrected;
 					}
 					break;
 				}
 				case Environment.Scheme.BRIGHT: {
-					value1 = controller.scheme.Bright.staturation;
-					value2 = controller.scheme.Bright.value;
+					saturation = controller.scheme.Bright.staturation;
+					brightness = controller.scheme.Bright.value;
 					if (hue > 0.5) {
-						value1 = controller.scheme.Bright.staturationCorrected;
-						value2 = controller.scheme.Bright.valueCorrected;
+						saturation = controller.scheme.Bright.staturationCorrected;
+						brightness = controller.scheme.Bright.valueCorrected;
 					}					
 					break;
 				}
 			}
 
-			transform.SetColor (Color.HSVToRGB (hue, value1, value2));
+			transform.SetColor (Color.HSVToRGB (hue, saturation, brightness));
 		}
 
 		public virtual void UpdateState () {
@@ -342,9 +341,9 @@ namespace Telretor.Application.Entities {
 
 			// One-shot per life: the first time the shape comes within 200 units of the finish
 			// line, the eliminate prompt is shown and an endless pulse and shake start.
-			if (!TEMP) {
+			if (!nearFinish) {
 				if (transform.position.y > (controller.finishPositionY - 200)) {
-					TEMP = true;
+					nearFinish = true;
 					controller.ShowEliminate ();
 					if (GetTween ("tween.action") == null) {
 						this.Spawn (
