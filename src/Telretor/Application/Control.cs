@@ -29,7 +29,7 @@ namespace Telretor.Application
 
         protected Vector2 controlVectorPoint;
 
-        protected int tempCount;
+        protected int ballsLeft;
 
         protected override void OnStart()
         {
@@ -183,13 +183,13 @@ namespace Telretor.Application
                 case Controller.State.GAME:
                     Node_Physics.SetVelocity(controller.elements.ball.Element(), controller.ballsStartImpulseX * controlVectorPoint.x * (inverted ? -1 : 1), controller.ballsStartImpulseY * controlVectorPoint.y);
 
-                    // tempCount is the number of balls still to launch after this one. With 1 ball
+                    // ballsLeft is the number of balls still to launch after this one. With 1 ball
                     // it drops to 0 and only the count text fades.
-                    tempCount = controller.counter.values.balls;
+                    ballsLeft = controller.counter.values.balls;
 
-                    if (--tempCount > 0)
+                    if (--ballsLeft > 0)
                     {
-                        controller.counter.UpdateData(tempCount);
+                        controller.counter.UpdateData(ballsLeft);
 
                         // Each loop waits 0.1 s, spawns a ball, then waits 0.3 s. The ball grows
                         // from scale 0 over 0.3 s and is launched with the stored aim. The
@@ -200,32 +200,32 @@ namespace Telretor.Application
 
                             Tweener_Misc.Finish(controller, delegate ()
                             {
-                                var pinObject = controller.elements.ball.Create();
+                                var ball = controller.elements.ball.Create();
                                 // The new ball starts with physics off and zero scale, so it
                                 // neither moves nor collides while it grows.
-                                Node_Physics.SetSimulate(pinObject, false);
-                                Node_Scale.SetScale(pinObject, 0);
-                                Node_Physics.SetGravityScale(pinObject, 0);
+                                Node_Physics.SetSimulate(ball, false);
+                                Node_Scale.SetScale(ball, 0);
+                                Node_Physics.SetGravityScale(ball, 0);
 
-                                pinObject.Sequence(
-                                    Tweener_Scale.Scale(pinObject, 0.3f, 1),
+                                ball.Sequence(
+                                    Tweener_Scale.Scale(ball, 0.3f, 1),
 
-                                    Tweener_Misc.Finish(pinObject, delegate ()
+                                    Tweener_Misc.Finish(ball, delegate ()
                                     {
-                                        // This shares the tempCount field with the outer code. The
+                                        // This shares the ballsLeft field with the outer code. The
                                         // last spawned ball fades the count text out instead of
                                         // updating it.
-                                        if (--tempCount > 0)
+                                        if (--ballsLeft > 0)
                                         {
-                                            controller.counter.UpdateData(tempCount);
+                                            controller.counter.UpdateData(ballsLeft);
                                         }
                                         else
                                         {
                                             controller.counter.texts.balls.Sequence(Tweener_Color.Fade(controller.counter.texts.balls, 0.2f, 0));
                                         }
 
-                                        Node_Physics.SetSimulate(pinObject, true);
-                                        Node_Physics.SetVelocity(pinObject, controller.ballsStartImpulseX * controlVectorPoint.x * (inverted ? -1 : 1), controller.ballsStartImpulseY * controlVectorPoint.y);
+                                        Node_Physics.SetSimulate(ball, true);
+                                        Node_Physics.SetVelocity(ball, controller.ballsStartImpulseX * controlVectorPoint.x * (inverted ? -1 : 1), controller.ballsStartImpulseY * controlVectorPoint.y);
                                     })
                                 );
                             }),

@@ -29,7 +29,7 @@ namespace Telretor.Application.Entities
         /// Multiplier on the horizontal speed limits in FixedUpdate, set to 1 by shape, coin and
         /// ball hits and 1.5 by screen hits.
         /// </summary>
-        protected float test;
+        protected float velocityFactorX;
 
         protected override void OnCreate()
         {
@@ -96,7 +96,7 @@ namespace Telretor.Application.Entities
             hitsWithShapes++;
 
             // temp x velocity up on collide
-            test = 1f;
+            velocityFactorX = 1f;
 
             // gravity
             Node_Physics.SetGravityScale(this, 1f);
@@ -120,7 +120,7 @@ namespace Telretor.Application.Entities
             hitsWithShapes++;
 
             // temp x velocity up on collide
-            test = 1f;
+            velocityFactorX = 1f;
 
             // gravity
             Node_Physics.SetGravityScale(this, 1f);
@@ -157,7 +157,7 @@ namespace Telretor.Application.Entities
             hitsWithShapes++;
             
             // temp x velocity up on collide
-            test = 1f;
+            velocityFactorX = 1f;
             
             // gravity
             Node_Physics.SetGravityScale(this, 1f);
@@ -180,7 +180,7 @@ namespace Telretor.Application.Entities
             hits++;
             
             // temp x velocity up on collide
-            test = 1.5f;
+            velocityFactorX = 1.5f;
             
             // gravity
             Node_Physics.SetGravityScale(this, 1f);
@@ -269,8 +269,8 @@ namespace Telretor.Application.Entities
                         Node_Physics.SetVelocity(this, 
                             Math.Range(
                                 Node_Physics.GetVelocityX(this), 
-                                -controller.ballsVelocityMinX * ( hits > 0 ? 1 : 10) * test, 
-                                controller.ballsVelocityMaxX * ( hits > 0 ? 1 : 10) * test
+                                -controller.ballsVelocityMinX * ( hits > 0 ? 1 : 10) * velocityFactorX, 
+                                controller.ballsVelocityMaxX * ( hits > 0 ? 1 : 10) * velocityFactorX
                                 ), 
                             Node_Physics.GetVelocityY(this));
                     }

@@ -24,7 +24,7 @@ namespace Telretor.Application.Screens
 
         public GameObject tutorialBomb, tutorialSpeed;
 
-        private int tutorialTmp;
+        private int tutorialTurns;
 
         private bool hasShowEliminate;
 
@@ -80,9 +80,9 @@ namespace Telretor.Application.Screens
         public void CheckShowTutorialBomb()
         {
             // tutorial value 0 means the bomb tutorial is next, and 1 means the speed tutorial.
-            // Either one needs tutorialTmp of at least 2, meaning at least two turns have been
+            // Either one needs tutorialTurns of at least 2, meaning at least two turns have been
             // enabled.
-            if (controller.counter.values.tutorial == 0 && tutorialTmp >= 2)
+            if (controller.counter.values.tutorial == 0 && tutorialTurns >= 2)
             {
                 ShowBombTutorial();
             }
@@ -90,7 +90,7 @@ namespace Telretor.Application.Screens
 
         public void CheckShowTutorialSpeed()
         {
-            if (controller.counter.values.tutorial == 1 && tutorialTmp >=2)
+            if (controller.counter.values.tutorial == 1 && tutorialTurns >=2)
             {
                 ShowSpeedTutorial();
             }
@@ -375,9 +375,9 @@ namespace Telretor.Application.Screens
         {
             // The count is capped at 10 so it stays bounded. Only whether it has reached 2
             // matters.
-            if (tutorialTmp < 10)
+            if (tutorialTurns < 10)
             {
-                tutorialTmp++;
+                tutorialTurns++;
             }
 
             CheckShowTutorialBomb();
