@@ -53,7 +53,7 @@ namespace Telretor.Application
         /// Save does nothing until Reset has loaded the stored values, so defaults are never
         /// written over saved progress.
         /// </summary>
-        private bool state;
+        private bool loaded;
         
         protected override void OnStart()
         {
@@ -164,18 +164,18 @@ namespace Telretor.Application
             controller.save.Read();
             
             // enable save
-            state = true;
+            loaded = true;
             
             // update score values
             UpdateData();
         }
 
         /// <summary>
-        /// Writes all stored values; runs only after Reset has set state.
+        /// Writes all stored values; runs only after Reset has set loaded.
         /// </summary>
         public virtual void Save()
         {
-            if (state)
+            if (loaded)
             {
                 PlayerPrefs.SetInt("counter.values.currency", values.currency);
                 

@@ -258,10 +258,10 @@ namespace Telretor.Application
                 controller.save.Read((Save.Element element, int index) =>
                 {
                     Entities.Shape shape = (Entities.Shape)element.elements.Create();
-                    shape.SetPositionX(PlayerPrefs.GetInt(String.Format(element.index, index) + "x"));
-                    shape.SetPositionY(PlayerPrefs.GetInt(String.Format(element.index, index) + "y"));
+                    shape.SetPositionX(PlayerPrefs.GetInt(String.Format(element.key, index) + "x"));
+                    shape.SetPositionY(PlayerPrefs.GetInt(String.Format(element.key, index) + "y"));
 
-                    shape.SetValue(PlayerPrefs.GetInt(String.Format(element.index, index) + "value"));
+                    shape.SetValue(PlayerPrefs.GetInt(String.Format(element.key, index) + "value"));
                     shape.UpdateState();
                 });
             }

@@ -20,16 +20,16 @@ namespace Telretor.Application
             public Type type;
             public Pool elements;
             /// <summary>
-            /// index is a format pattern whose {0} takes a slot number starting at 1, e.g.
+            /// key is a format pattern whose {0} takes a slot number starting at 1, e.g.
             /// "save.square.3". The x, y and value keys append a suffix to that same string, giving
             /// "save.square.3x".
             /// </summary>
-            public string index;
+            public string key;
 
-            public Element(Type type, string index, Pool elements)
+            public Element(Type type, string key, Pool elements)
             {
                 this.type = type;
-                this.index = index;
+                this.key = key;
                 this.elements = elements;
             }
 
@@ -114,8 +114,8 @@ namespace Telretor.Application
                 {
                     int index = 0;
 
-                    while (PlayerPrefs.GetInt(string.Format(element.index, ++index)) == 1)
-                        PlayerPrefs.SetInt(string.Format(element.index, index), 0);
+                    while (PlayerPrefs.GetInt(string.Format(element.key, ++index)) == 1)
+                        PlayerPrefs.SetInt(string.Format(element.key, index), 0);
                 }
 
 
@@ -130,12 +130,12 @@ namespace Telretor.Application
                         {
                             ++index;
 
-                            PlayerPrefs.SetInt(string.Format(element.index, index), 1);
+                            PlayerPrefs.SetInt(string.Format(element.key, index), 1);
 
-                            PlayerPrefs.SetInt(string.Format(element.index, index) + "x", (int)Node_Position.GetPositionX(shape));
-                            PlayerPrefs.SetInt(string.Format(element.index, index) + "y", (int)Node_Position.GetPositionY(shape));
+                            PlayerPrefs.SetInt(string.Format(element.key, index) + "x", (int)Node_Position.GetPositionX(shape));
+                            PlayerPrefs.SetInt(string.Format(element.key, index) + "y", (int)Node_Position.GetPositionY(shape));
 
-                            PlayerPrefs.SetInt(string.Format(element.index, index) + "value", shape.value);
+                            PlayerPrefs.SetInt(string.Format(element.key, index) + "value", shape.value);
                         }
                 }
 
@@ -192,7 +192,7 @@ namespace Telretor.Application
         /// <summary>
         /// Calls action once for each saved slot, kind by kind in list order, passing the slot
         /// number starting at 1. Each kind stops at the first slot whose flag is not 1. The action
-        /// reads the x, y and value keys through element.index and the number.
+        /// reads the x, y and value keys through element.key and the number.
         /// </summary>
         public virtual void Read(Action<Element, int> action)
         {
@@ -200,7 +200,7 @@ namespace Telretor.Application
             {
                 int index = 0;
 
-                while (PlayerPrefs.GetInt(string.Format(element.index, ++index)) == 1)
+                while (PlayerPrefs.GetInt(string.Format(element.key, ++index)) == 1)
                     action.Invoke(element, index);
             }
         }
