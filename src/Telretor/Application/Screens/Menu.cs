@@ -89,10 +89,6 @@ public class Msg : Screen {
     public Telretor.Entities.Text txtMsg;
     public Node imgBg;
 
-    // Private
-
-    int x;
-
     // Unity
 
     protected override void OnCreate() {
@@ -783,7 +779,7 @@ public class Store : Screen {
                             // clamped between 0 and the content height minus the view height less
                             // 400.
                             float movePos = (float)Math.Range(-e.GetPositionY()-150, 0, background.GetHeight() - (controller.GetHeight() - 400));
-                            int movePosVector = movePos > background.GetPositionY() ? 1 : -1;
+                            int moveDirection = movePos > background.GetPositionY() ? 1 : -1;
                             // Moves of 500 or more overshoot by 200 in the travel direction and
                             // ease back. Scrolling stays disabled until the tween finishes so a
                             // drag cannot fight it.
@@ -794,7 +790,7 @@ public class Store : Screen {
 
                             if(longMove) {
                                 background.Sequence(
-                                    Tweener_Move.Move(background, 1f, 0, movePos + (200 * movePosVector), 0).SetEase(Ease.InOutSine),
+                                    Tweener_Move.Move(background, 1f, 0, movePos + (200 * moveDirection), 0).SetEase(Ease.InOutSine),
                                     Tweener_Move.Move(background, 0.3f, 0, movePos, 0).SetEase(Ease.InSine),
                                     Tweener_Misc.Finish(background, () => {
                                         scroll.movementType = ScrollRect.MovementType.Elastic;
@@ -886,8 +882,7 @@ public class Store : Screen {
             }
         }
         // Shows the price of the next ball with the same formula as the purchase.
-        int addBallPri = numBalls * 500;
-        addBallPrice.SetText(addBallPri.ToString());
+        addBallPrice.SetText((numBalls * 500).ToString());
 
     }
     public virtual void OnAd() {

@@ -300,8 +300,8 @@ namespace Telretor.Application.UI.Store
         /// </summary>
         public virtual void Reset()
         {
-            State store_element_state = ((State)Storage.GetInt(string.Format("store.element.{0}.state", Index)));
-            if (store_element_state > State.NONE) state = store_element_state;
+            State storedState = (State)Storage.GetInt(string.Format("store.element.{0}.state", Index));
+            if (storedState > State.NONE) state = storedState;
         }
 
         public virtual void Save(bool recursive = false)
