@@ -29,7 +29,6 @@ public class Services {
         Connect(false, delegate(Boolean state) {
             if (state) {
             }
-            return;
         });
     }
 
@@ -38,7 +37,6 @@ public class Services {
             if (state) {
                 Social.ShowLeaderboardUI();
             }
-            return;
         });
     }
 
@@ -50,10 +48,8 @@ public class Services {
                     if (action != null) {
                         action.Invoke(res);
                     }
-                    return;
                 });
             }
-            return;
         });
     }
 
@@ -61,7 +57,6 @@ public class Services {
         Connect(false, delegate(Boolean state) {
             if (state) {
             }
-            return;
         });
     }
 
@@ -72,7 +67,6 @@ public class Services {
             if (state) {
                 Social.ShowAchievementsUI();
             }
-            return;
         });
     }
 
@@ -85,10 +79,8 @@ public class Services {
                     if (action != null) {
                         action.Invoke(res);
                     }
-                    return;
                 });
             }
-            return;
         });
     }
 
@@ -96,7 +88,6 @@ public class Services {
         Connect(false, delegate(Boolean state) {
             if (state) {
             }
-            return;
         });
     }
 
@@ -116,7 +107,6 @@ public class Services {
             if (action != null) {
                 action.Invoke(state);
             }
-            return;
         });
     }
 

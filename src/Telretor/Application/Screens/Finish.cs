@@ -90,14 +90,14 @@ namespace Telretor.Application.Screens
 
         public virtual void OnPlay()
         {
-            Hide(new Action(() =>
+            Hide(() =>
             {
                 // The round is reset before the state change, so the new GAME state starts from a
                 // clean round.
                 controller.Reset();
 
                 controller.ChangeState(Controller.State.GAME);
-            }));
+            });
         }
 
        public virtual void OnRate()
@@ -136,18 +136,18 @@ namespace Telretor.Application.Screens
 
         public virtual void OnStore()
         {
-            Hide(new Action(() =>
+            Hide(() =>
             {
                 controller.ChangeState(Controller.State.STORE);
-            }));
+            });
         }
 
         public virtual void OnPinball()
         {
-            Hide(new Action(() =>
+            Hide(() =>
             {
                 controller.ChangeState(Controller.State.PINBALL);
-            }));
+            });
         }
 
         public virtual void OnContinue()
@@ -159,7 +159,7 @@ namespace Telretor.Application.Screens
             {
                 if (state)
                 {
-                    Hide(new Action(() =>
+                    Hide(() =>
                     {
                         // Clearing reset allows only one continue per round. The next game over
                         // finds reset false and shows the plain buttons.
@@ -167,7 +167,7 @@ namespace Telretor.Application.Screens
 
                         controller.elements.Reset();
                         controller.ChangeState(Controller.State.GAME);
-                    }));
+                    });
                 }
                 else OnCancel();
             });

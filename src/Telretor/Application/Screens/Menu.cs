@@ -39,7 +39,6 @@ public class Menu : Screen {
         base.Hide(() => {
             controller.Reset();
             controller.ChangeState(Controller.State.GAME);
-            return;
         });
     }
 
@@ -66,7 +65,6 @@ public class Menu : Screen {
     public virtual void OnStore() {
         base.Hide(() => {
             controller.ChangeState(Controller.State.STORE);
-            return;
         });
     }
 
@@ -181,10 +179,7 @@ public class Pause : Screen {
 
                 controller.Reset();
                 controller.OnGame();
-
-                return;
             });
-            return;
         });
     }
 
@@ -192,16 +187,13 @@ public class Pause : Screen {
         controller.screens.pause.Hide(delegate () {
             controller.screens.game.Hide(delegate () {
                 controller.ChangeState(Controller.State.MENU);
-                return;
             });
-            return;
         });
     }
 
     public virtual void OnPlay() {
         base.Hide(() => {
             controller.ChangeState(Controller.State.GAME);
-            return;
         });
     }
 
@@ -251,8 +243,6 @@ public class Pause : Screen {
             } else {
                 controller.ShowMsg("Reward based video ad is not ready yet");
             }
-
-            return;
         });
     }
 
@@ -350,7 +340,6 @@ public class Pinball : Screen {
                         Tweener_Scale.Scale(buttons.video, 0.1f, 1.1f),
                         Tweener_Scale.Scale(buttons.video, 0.05f, 1f)
                     );
-                    return;
                 })
             );
         }
@@ -373,7 +362,6 @@ public class Pinball : Screen {
             Tweener_Color.Fade(tutorial, 0.2f, 0),
             Tweener_Misc.Finish(tutorial, () => {
                 tutorial.Destroy(true);
-                return;
             })
         );
     }
@@ -403,8 +391,6 @@ public class Pinball : Screen {
             } else {
                 controller.ShowMsg("Reward based video ad is not ready yet");
             }
-
-            return;
         });
     }
 
@@ -502,10 +488,8 @@ public class Promotion : Screen {
                             Tweener_Color.Color(buttons.back, 0.2f, 234 / 255d, 27 / 255d, 110 / 255d, 1).SetEase(Ease.InOutSine),
                             Tweener_Misc.Loops(buttons.back)
                         );
-                        return;
                     })
                 );
-                return;
             })
         );
 
@@ -539,7 +523,6 @@ public class Promotion : Screen {
             Tweener_Delay.Delay(this, 0.5f),
             Tweener_Misc.Finish(this, () => {
                 OnShow();
-                return;
             }),
             Tweener_Misc.Name(this, "tween.custom.show")
         );
@@ -556,7 +539,6 @@ public class Promotion : Screen {
             Tweener_Misc.Finish(this, () => {
                 Destroy(true);
                 OnHide();
-                return;
             }),
             Tweener_Misc.Name(this, "tween.custom.hide")
         );
@@ -795,7 +777,6 @@ public class Store : Screen {
                                     Tweener_Misc.Finish(background, () => {
                                         scroll.movementType = ScrollRect.MovementType.Elastic;
                                         scroll.enabled = true;
-                                        return;
                                     })
                                 );
                             } else {
@@ -804,15 +785,12 @@ public class Store : Screen {
                                     Tweener_Misc.Finish(background, () => {
                                         scroll.movementType = ScrollRect.MovementType.Elastic;
                                         scroll.enabled = true;
-                                        return;
                                     })
                                 );
                             }
                             break;
                     }
                 }
-
-                return;
             })
         );
     }
@@ -849,8 +827,6 @@ public class Store : Screen {
             } else {
                 controller.ShowMsg("Reward based video ad is not ready yet");
             }
-
-            return;
         });
     }
 
