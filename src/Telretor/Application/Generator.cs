@@ -206,31 +206,31 @@ namespace Telretor.Application
                             {
                                 case Type.CIRCLE:
                                     {
-                                        Circle circle = ((Circle)controller.elements.circle.Create());
+                                        Circle circle = (Circle)controller.elements.circle.Create();
                                         circle.SetPosition(x, y);
                                     }
                                     break;
                                 case Type.SQUARE:
                                     {
-                                        Square square = ((Square)controller.elements.square.Create());
+                                        Square square = (Square)controller.elements.square.Create();
                                         square.SetPosition(x, y);
                                     }
                                     break;
                                 case Type.TRIANGLE:
                                     {
-                                        Triangle triangle = ((Triangle)controller.elements.triangle.Create());
+                                        Triangle triangle = (Triangle)controller.elements.triangle.Create();
                                         triangle.SetPosition(x, y);
                                     }
                                     break;
                                 case Type.BALL:
                                     {
-                                        BonusBall ball = ((BonusBall)controller.elements.bonusBall.Create());
+                                        BonusBall ball = (BonusBall)controller.elements.bonusBall.Create();
                                         ball.SetPosition(x, y);
                                     }
                                     break;
                                 case Type.COIN:
                                     {
-                                        Coin coin = ((Coin)controller.elements.coin.Create());
+                                        Coin coin = (Coin)controller.elements.coin.Create();
                                         coin.SetPosition(x, y + 10);
                                     }
                                     break;
