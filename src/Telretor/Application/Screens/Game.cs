@@ -178,8 +178,8 @@ namespace Telretor.Application.Screens
             {
                 case Controller.State.GAME:
                     {
-                        // previousState records GAME as the state to return to. Finish also reads it to
-                        // decide whether to offer a continue.
+                        // previousState records GAME as the state to return to. Finish also reads it
+                        // to decide whether to offer a continue.
                         controller.previousState = Controller.State.GAME;
 
                         controller.screens.store.Show(null);
